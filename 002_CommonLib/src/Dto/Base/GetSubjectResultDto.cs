@@ -1,0 +1,7 @@
+namespace CommonLib.Dto.Base
+{
+    public class GetSubjectResultDto : BaseResultDto
+    {
+        public SubjectDto Subject { get; set; }
+    }
+}
