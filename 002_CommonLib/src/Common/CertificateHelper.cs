@@ -239,7 +239,7 @@ namespace CommonLib.Common
         /// </summary>
         /// <param name="cert"></param>
         /// <returns></returns>
-        public static SubjectSubTypes GetSubjectSubTypeFromCertificate(X509Certificate2 cert)
+        public static SubjectSubTypes GetSubjectSubTypeFromCertificate(this X509Certificate2 cert)
         {
             foreach (var ext in cert.Extensions)
             {

@@ -99,6 +99,9 @@ namespace CommonLib.Enums
         [Description("Значение не установлено")]
         None,
 
+        [Description("Значение не установлено")]
+        NotSet = None,
+
         [Description("Нотариус")]
         Notary,
 
@@ -187,7 +190,10 @@ namespace CommonLib.Enums
     {
         /// <summary>
         /// These values are the CA's numeric disposition codes and must not be renumbered.
+        /// Requested (0) is a request the CA has given no disposition yet.
         /// </summary>
+        Requested = 0,
+
         Processes = 8, // (0x8)
 
         UnderSubmission = 9, // (0x9)
@@ -238,6 +244,18 @@ namespace CommonLib.Enums
 
         [Description("Приостановка действия сертификата")]
         CRL_REASON_CERTIFICATE_HOLD,
+
+        [Description("Закрытый ключ или пароль токена не сохранены в тайне")]
+        PVNotSaveTokenPassword = CRL_REASON_KEY_COMPROMISE,
+
+        [Description("Утеря токена с удаляемым PIN-кодом")]
+        LostTokenWithDeletablePIN = CRL_REASON_UNSPECIFIED,
+
+        [Description("Неверные данные в сертификате")]
+        InaccurateDataInCertificate = CRL_REASON_AFFILIATION_CHANGED,
+
+        [Description("Приостановление действия сертификата")]
+        CertificateSuspension = CRL_REASON_CERTIFICATE_HOLD,
     }
 
     /// <summary>
@@ -264,7 +282,9 @@ namespace CommonLib.Enums
         Issued,
 
         [Description("Сертификаты приостановленные")]
-        Paused
+        Paused,
+
+        All
     }
 
     /// <summary>
@@ -293,7 +313,7 @@ namespace CommonLib.Enums
         Regulations,
 
         [Description("Доверенность")]
-        PowerOfAttorney
+        PowerAttorney
     }
 
     public enum Banks
@@ -314,13 +334,13 @@ namespace CommonLib.Enums
     public enum TokenManufacturers
     {
         /// <summary>
-        /// Unknown is 0, so a default value means the manufacturer was not recognised.
+        /// Undefined is 0, so a default value means the manufacturer was not recognised.
         /// </summary>
-        Unknown,
+        Undefined,
 
         Feitian,
 
-        Longmay
+        Longmai
     }
 
     /// <summary>
@@ -367,7 +387,7 @@ namespace CommonLib.Enums
         /// <summary>
         /// Starts at 1, so an unset value, 0, matches neither action.
         /// </summary>
-        Revoke = 1, // Аннулирование сертификата
+        RevokeCertificate = 1, // Аннулирование сертификата
         Resume // Возобновление сертификата
     }
 

@@ -1,0 +1,8 @@
+namespace CommonLib.Dto.Base
+{
+    public class BaseResultDto
+    {
+        public bool OK { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CommonLib.Dto.Request
+{
+    public class AddConfirmationRequestDto
+    {
+        public string EMail { get; set; }
+    }
+}

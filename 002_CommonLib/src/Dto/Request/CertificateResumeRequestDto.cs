@@ -1,0 +1,6 @@
+namespace CommonLib.Dto.Request
+{
+    public class CertificateResumeRequestDto : ResumePausedCertificateRequestDto
+    {
+    }
+}

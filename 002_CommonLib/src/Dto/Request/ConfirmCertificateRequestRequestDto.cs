@@ -1,0 +1,8 @@
+namespace CommonLib.Dto.Request
+{
+    public class ConfirmCertificateRequestRequestDto
+    {
+        public int RequestId { get; set; }
+        public string TokenSerialNumber { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using CommonLib.Dto.Base;
+
+namespace CommonLib.Dto.Result
+{
+    public class ConfirmCertificateRequestResultDto : BaseResultDto
+    {
+    }
+}

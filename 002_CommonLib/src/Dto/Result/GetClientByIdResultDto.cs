@@ -1,0 +1,9 @@
+using CommonLib.Dto.Base;
+
+namespace CommonLib.Dto.Result
+{
+    public class GetClientByIdResultDto : BaseResultDto
+    {
+        public ClientDto ClientDto { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using CommonLib.Dto.Base;
+
+namespace CommonLib.Dto.Result
+{
+    public class GetIsEmailConfirmedResultDto : BaseResultDto
+    {
+        public bool IsEmailConfirmed { get; set; }
+    }
+}

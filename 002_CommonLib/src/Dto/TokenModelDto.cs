@@ -1,0 +1,7 @@
+namespace CommonLib.Dto
+{
+    public class TokenModelDto
+    {
+        public string Name { get; set; }
+    }
+}
