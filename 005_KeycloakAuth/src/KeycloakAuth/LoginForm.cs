@@ -694,7 +694,7 @@ namespace KeycloakAuth
 		{
 			// Every request carries the cookies received with the authentication page. They bind
 			// the form posts to one login session on the server.
-			foreach (var cookie in _pageResponse.Cookies)
+			foreach (Cookie cookie in _pageResponse.Cookies)
 			{
 				targetRequest.AddCookie(cookie.Name, cookie.Value, cookie.Path, cookie.Domain);
 			}
