@@ -21,33 +21,58 @@ namespace CAClient.Tests
         /// </summary>
         public static DialogResult ConfirmAnswer = DialogResult.Yes;
 
+        private static SynchronizationContext _ui;
+
+        /// <summary>
+        /// One UI thread serves every form test: Mono's WinForms keeps one message loop per process.
+        /// </summary>
+        private static SynchronizationContext UI
+        {
+            get
+            {
+                lock (Messages)
+                {
+                    if (_ui != null)
+                        return _ui;
+                    var ready = new ManualResetEventSlim();
+                    var thread = new Thread(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        _ui = SynchronizationContext.Current;
+                        var boxes = new System.Windows.Forms.Timer { Interval = 100 };
+                        boxes.Tick += (s, e) => AnswerMessageBoxes();
+                        boxes.Start();
+                        ready.Set();
+                        Application.Run();
+                    });
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.IsBackground = true;
+                    thread.Start();
+                    ready.Wait();
+                    return _ui;
+                }
+            }
+        }
+
         public static void Run(Func<Task> body, int timeoutSeconds = 120)
         {
             Exception error = null;
-            var thread = new Thread(() =>
-            {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                var context = new ApplicationContext();
-                var boxes = new System.Windows.Forms.Timer { Interval = 100 };
-                boxes.Tick += (s, e) => AnswerMessageBoxes();
-                boxes.Start();
-                var start = new System.Windows.Forms.Timer { Interval = 1 };
-                start.Tick += async (s, e) =>
-                {
-                    start.Stop();
-                    try { await body(); }
-                    catch (Exception ex) { error = ex; }
-                    finally { context.ExitThread(); }
-                };
-                start.Start();
-                Application.Run(context);
-                boxes.Stop();
-            });
-            thread.SetApartmentState(ApartmentState.STA);
+            var done = new ManualResetEventSlim();
             lock (Messages) Messages.Clear();
             ConfirmAnswer = DialogResult.Yes;
-            thread.Start();
-            if (!thread.Join(TimeSpan.FromSeconds(timeoutSeconds)))
+            UI.Post(async _ =>
+            {
+                try { await body(); }
+                catch (Exception ex) { error = ex; }
+                finally
+                {
+                    // Dialogs still open would keep their loops running.
+                    foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+                        form.Close();
+                    done.Set();
+                }
+            }, null);
+            if (!done.Wait(TimeSpan.FromSeconds(timeoutSeconds)))
                 throw new TimeoutException("The form test did not finish in time.");
             if (error != null)
                 throw new Exception(error.Message, error);
