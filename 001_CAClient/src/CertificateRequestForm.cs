@@ -162,7 +162,7 @@ namespace CAClient
 
                 var cardReaderName = this.CardReadersComboBox.Text;
 
-                this.TokenNameLabel.Text = CryptoAPI.GetTokenName(cardReaderName);
+                this.TokenNameLabel.Text = CryptoAPILib.CryptoAPI.GetTokenName(cardReaderName);
             }
             catch (Exception ex)
             {
@@ -439,8 +439,9 @@ namespace CAClient
             ValidateConfirmEMailButton();
         }        
 
-        private void EMailTextEdit_Validated(object sender, EventArgs e)
+        private async void EMailTextEdit_Validated(object sender, EventArgs e)
         {
+            await CheckIsEmailValidated();
         }
 
         private async Task CheckIsEmailValidated()

@@ -74,7 +74,7 @@ namespace CAClient
             var loginForm = new LoginForm(keycloakSettings, LOGIN_FORM_CAPTION, lastUserName, lastUserPassword);
             if (loginForm.ShowDialog() == DialogResult.OK)
             {
-                Utils.AddOrUpdateAppSettings("lastUserName", loginForm.Username);
+                Utils.AddOrUpdateAppSettings("LastUserName", loginForm.Username);
                 WinFormsApp.Run(new MainForm(loginForm.AuthResult));
             }
             else

@@ -311,7 +311,7 @@ namespace CAClient
             // argument passed to ExecuteRestClientAuthenticated.
             return new RestRequest(url, Method.Get)
             {
-                Timeout = REST_CALL_TIMEOUT_MSEC,
+                Timeout = TimeSpan.FromMilliseconds(REST_CALL_TIMEOUT_MSEC),
             };
         }
 

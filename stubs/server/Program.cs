@@ -10,7 +10,7 @@ builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
 var app = builder.Build();
 
 string dataDir = app.Configuration["DataDir"] ?? Path.Combine(AppContext.BaseDirectory, "state");
-var store = new Store(Path.Combine(AppContext.BaseDirectory, "data"), dataDir);
+var store = Program.Store = new Store(Path.Combine(AppContext.BaseDirectory, "data"), dataDir);
 var log = app.Logger;
 
 SignIn.Map(app, store, log);
@@ -33,3 +33,8 @@ if (int.TryParse(app.Configuration["ParentPid"], out int parentPid))
         Environment.Exit(0);
     });
 app.Run();
+
+public partial class Program
+{
+    public static Store Store;
+}
