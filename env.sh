@@ -1,5 +1,5 @@
 # Sourced by test.sh and start.sh: the Debian packages the build, the program and the stand-ins need.
-PACKAGES="mono-complete xvfb xauth"
+PACKAGES="mono-complete xvfb xauth softhsm2 gcc libssl-dev fonts-liberation"
 mkdir -p run
 
 install_packages() {
@@ -11,4 +11,15 @@ install_packages() {
         apt-get update -qq
         DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
     fi
+}
+
+# Mono's Verify() trusts only hashed PEM files in .mono/new-certs/Trust of the config folder: put
+# the test CA's root and issuing certificates there, as a Windows machine trusts its CA. The user's
+# My store exists on every Windows machine; Mono makes it only on a first write.
+trust_test_ca() {
+    local trust="${XDG_CONFIG_HOME:-$HOME/.config}/.mono/new-certs/Trust" cert
+    mkdir -p "$trust" "${XDG_CONFIG_HOME:-$HOME/.config}/.mono/certs/My"
+    for cert in stubs/server/data/ca/root.pem stubs/server/data/ca/issuing.pem; do
+        cp "$cert" "$trust/$(openssl x509 -hash -noout -in "$cert").0"
+    done
 }
