@@ -23,3 +23,15 @@ trust_test_ca() {
         cp "$cert" "$trust/$(openssl x509 -hash -noout -in "$cert").0"
     done
 }
+
+# The code names its TSA as http://keys.example/tsa: point that name at this machine, where the
+# stand-in server answers on port 80.
+point_tsa_host() {
+    grep -q "keys.example" /etc/hosts || echo "127.0.0.1 keys.example" >> /etc/hosts
+}
+
+# PdfSignerHelper.FONT is a Windows path, which Mono reads as a file name in the working folder:
+# put a Times-compatible font there.
+provide_font() {
+    ln -sf /usr/share/fonts/truetype/liberation/LiberationSerif-Regular.ttf "$1/c:\\Windows\\Fonts\\times.ttf"
+}

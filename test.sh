@@ -11,6 +11,8 @@ mkdir -p run/test-config
 . stubs/token/setup.sh "$PWD/run/test-token"
 export XDG_CONFIG_HOME="$PWD/run/test-config"
 trust_test_ca
+point_tsa_host
+provide_font tests/CAClient.Tests/bin/Debug/net48
 set +e
 xvfb-run -a dotnet test CAClient.slnx --no-build 2>&1 | tee run/test.log
 status=${PIPESTATUS[0]}

@@ -129,6 +129,12 @@ namespace CAClient
                 throw new Exception("Клиент УЦ для данного пользователя не найден.");
             ClientLabelControl.Text = $"{_clientDto.FIO}    {_clientDto.Email}";
             _certificates = (await RestUtils.GetCertificates(_clientDto.Id)).ToList();
+            // The CA does not say where a certificate is kept: it counts as written when a connected token holds it.
+            var onTokens = new HashSet<string>(CardReadersComboBoxEdit.Properties.Items.Cast<string>()
+                .SelectMany(reader => CryptoAPI.GetCertificates(reader, CommonObject.WriteLog))
+                .Select(certificate => Utils.NormalizeHexString(certificate.SerialNumber)));
+            foreach (CertificateDto certificate in _certificates)
+                certificate.IsCertificateWrittenToSmartCard = certificate.SerialNumber != null && onTokens.Contains(Utils.NormalizeHexString(certificate.SerialNumber));
             CertificatesGridView.Rows.Clear();
             foreach (CertificateDto certificate in _certificates)
                 CertificatesGridView.Rows.Add(certificate.RequestId, certificate.SerialNumber, certificate.CommonName,
@@ -204,7 +210,9 @@ namespace CAClient
             {
                 CertificateDto certificate = SelectedCertificate;
                 string cardReader = SelectedCardReader;
-                if (certificate.CertificateClientStatus != CertificateClientStatuses.Issued || certificate.IsCertificateWrittenToSmartCard)
+                // The CA issues a pending request when it is pushed to the client.
+                if (certificate.IsCertificateWrittenToSmartCard ||
+                    certificate.CertificateClientStatus != CertificateClientStatuses.Issued && certificate.CertificateClientStatus != CertificateClientStatuses.UnderSubmission)
                     throw new Exception("Записать на смарт-карту можно только выданный и еще не записанный сертификат.");
 
                 PushCertificateRequestResultDto pushed = await RestUtils.PushCertificateRequest(certificate.RequestId);

@@ -9,7 +9,7 @@ namespace System.Security.Cryptography.X509Certificates
 {
     internal sealed class CertificateRequest
     {
-        private readonly X500DistinguishedName _subject;
+        private readonly byte[] _subject;
         private readonly RSA _key;
         private readonly HashAlgorithmName _hashAlgorithm;
         private readonly RSASignaturePadding _padding;
@@ -18,7 +18,7 @@ namespace System.Security.Cryptography.X509Certificates
 
         public CertificateRequest(string subjectName, RSA key, HashAlgorithmName hashAlgorithm, RSASignaturePadding padding)
         {
-            _subject = new X500DistinguishedName(subjectName);
+            _subject = EncodeName(subjectName);
             _key = key;
             _hashAlgorithm = hashAlgorithm;
             _padding = padding;
@@ -45,7 +45,7 @@ namespace System.Security.Cryptography.X509Certificates
                 // PKCS#9 extensionRequest attribute
                 attributes = Der(0xA0, Der(0x30, Oid("1.2.840.113549.1.9.14"), Der(0x31, Der(0x30, extensions.ToArray()))));
             }
-            byte[] requestInfo = Der(0x30, Integer(new byte[] { 0 }), _subject.RawData, subjectPublicKeyInfo, attributes);
+            byte[] requestInfo = Der(0x30, Integer(new byte[] { 0 }), _subject, subjectPublicKeyInfo, attributes);
 
             string signatureOid;
             if (_hashAlgorithm == HashAlgorithmName.SHA256) signatureOid = "1.2.840.113549.1.1.11";
@@ -56,6 +56,57 @@ namespace System.Security.Cryptography.X509Certificates
 
             byte[] signature = _key.SignData(requestInfo, _hashAlgorithm, _padding);
             return Der(0x30, requestInfo, Der(0x30, Oid(signatureOid), new byte[] { 0x05, 0x00 }), BitString(signature));
+        }
+
+        /// <summary>
+        /// The DER Name of a distinguished-name string ("CN=..., O=""..."", C=MD"): attributes in
+        /// reverse order, as the framework encodes them; text as UTF8String, C as PrintableString,
+        /// E as IA5String. A quoted value keeps its commas, and "" inside it is one quote.
+        /// </summary>
+        private static byte[] EncodeName(string name)
+        {
+            var oids = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["CN"] = "2.5.4.3", ["SN"] = "2.5.4.4", ["SERIALNUMBER"] = "2.5.4.5", ["C"] = "2.5.4.6", ["L"] = "2.5.4.7", ["S"] = "2.5.4.8",
+                ["ST"] = "2.5.4.8", ["STREET"] = "2.5.4.9", ["O"] = "2.5.4.10", ["OU"] = "2.5.4.11", ["T"] = "2.5.4.12", ["G"] = "2.5.4.42",
+                ["E"] = "1.2.840.113549.1.9.1"
+            };
+            var parts = new List<string>();
+            var current = new System.Text.StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < name.Length; i++)
+            {
+                char c = name[i];
+                if (c == '"' && quoted && i + 1 < name.Length && name[i + 1] == '"')
+                {
+                    current.Append('"');
+                    i++;
+                }
+                else if (c == '"')
+                    quoted = !quoted;
+                else if ((c == ',' || c == ';') && !quoted)
+                {
+                    parts.Add(current.ToString());
+                    current.Clear();
+                }
+                else
+                    current.Append(c);
+            }
+            parts.Add(current.ToString());
+
+            var rdns = new List<byte[]>();
+            foreach (string part in parts)
+            {
+                int equals = part.IndexOf('=');
+                if (equals < 0)
+                    continue;
+                string key = part.Substring(0, equals).Trim(), value = part.Substring(equals + 1).Trim();
+                if (!oids.TryGetValue(key, out string oid))
+                    throw new CryptographicException($"Unknown attribute in distinguished name: {key}");
+                byte tag = key == "C" || key.Equals("SERIALNUMBER", StringComparison.OrdinalIgnoreCase) ? (byte)0x13 : key == "E" ? (byte)0x16 : (byte)0x0C;
+                rdns.Insert(0, Der(0x31, Der(0x30, Oid(oid), Der(tag, System.Text.Encoding.UTF8.GetBytes(value)))));
+            }
+            return Der(0x30, rdns.ToArray());
         }
 
         private static byte[] Der(byte tag, params byte[][] contents)

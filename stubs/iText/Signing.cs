@@ -298,8 +298,11 @@ namespace iText.Signatures
 
         public Task<byte[]> GetSignatureAsync(Stream stream)
         {
+            // PDFsharp's ranged stream cannot seek, which Stream.CopyTo may try: read it through.
             var data = new MemoryStream();
-            stream.CopyTo(data);
+            var buffer = new byte[81920];
+            for (int read; (read = stream.Read(buffer, 0, buffer.Length)) > 0;)
+                data.Write(buffer, 0, read);
 
             var generator = new CmsSignedDataGenerator();
             generator.AddSignerInfoGenerator(new SignerInfoGeneratorBuilder().Build(new ExternalSignatureFactory(_signature), _chain[0].GetCertificate()));

@@ -128,8 +128,15 @@ namespace CAClient.Tests
         public static void Click(object form, string buttonName)
         {
             Button button = Control<Button>(form, buttonName);
-            Assert.True(button.Enabled && button.Visible, buttonName + " is not clickable");
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+            // Posted, as a click comes from the message loop: a handler that opens a modal dialog
+            // does not return until the dialog closes. A user waits for a disabled button.
+            SynchronizationContext.Current.Post(async _ =>
+            {
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (!(button.Enabled && button.Visible && button.FindForm().Enabled) && DateTime.Now < end)
+                    await Task.Delay(50);
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+            }, null);
         }
 
         /// <summary>

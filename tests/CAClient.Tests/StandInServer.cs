@@ -36,6 +36,7 @@ namespace CAClient.Tests
             {
                 if (_process != null)
                     return;
+                ApplySettings();
                 string stateDir = Path.Combine(Path.GetTempPath(), "caclient-tests-" + Guid.NewGuid().ToString("N"));
                 var info = new ProcessStartInfo("dotnet", $"server.dll --urls \"{BaseUrl};http://127.0.0.1:80\" --DataDir \"{stateDir}\" --ParentPid {Process.GetCurrentProcess().Id}")
                 {
@@ -64,6 +65,20 @@ namespace CAClient.Tests
                 }
             }
             throw new Exception("The stand-in server did not start: " + string.Join("\n", Log));
+        }
+
+        /// <summary>
+        /// The program reads ApiUrl and the sign-in settings from its configuration: here those of
+        /// the test assembly's App.config. Under Mono the first HTTP request reloads the
+        /// configuration from the test host's own file, so they are applied again after it.
+        /// </summary>
+        public static void ApplySettings()
+        {
+            var settings = System.Configuration.ConfigurationManager.AppSettings;
+            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(settings, false);
+            foreach (var add in System.Xml.Linq.XDocument.Load(typeof(StandInServer).Assembly.Location + ".config").Descendants("add"))
+                settings[(string)add.Attribute("key")] = (string)add.Attribute("value");
         }
 
         /// <summary>
