@@ -42,6 +42,17 @@ namespace DevExpress.XtraEditors
         public FormIconOptions IconOptions { get; }
 
         public AppearanceObject Appearance { get; }
+
+        /// <summary>
+        /// Close works on a disabled form, as on Windows: Mono drops WM_CLOSE for one.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_CLOSE = 0x0010;
+            if (m.Msg == WM_CLOSE && !Enabled)
+                Enabled = true;
+            base.WndProc(ref m);
+        }
     }
 
     public class LabelControl : Label

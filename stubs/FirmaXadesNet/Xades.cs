@@ -186,7 +186,8 @@ namespace FirmaXadesNet
 
         /// <summary>
         /// Enveloped XAdES-BES: the signature goes inside the element to sign and covers it and the
-        /// signed properties.
+        /// signed properties. The digests are computed here in the context the verifier sees
+        /// (Mono's SignedXml keeps a signature element in the enveloped digest).
         /// </summary>
         public SignatureDocument Sign(Stream input, SignatureParameters parameters)
         {
@@ -195,11 +196,33 @@ namespace FirmaXadesNet
             string id = Guid.NewGuid().ToString("N");
             X509Certificate2 certificate = parameters.Signer.Certificate;
             Crypto.DigestMethod digest = parameters.SignatureMethod.Digest;
+            XmlElement target = (XmlElement)doc.SelectSingleNode($"//*[@id='{parameters.ElementIdToSign}' or @Id='{parameters.ElementIdToSign}']");
+            // Enveloped transform, then C14N: the element to sign before the signature is added.
+            string documentDigest = Convert.ToBase64String(digest.Compute(Canonical(target)));
 
-            // The qualifying properties, placed in the document first so that their reference is
-            // computed in the context they keep.
-            var placeholder = doc.CreateElement("Signature", SignedXml.XmlDsigNamespaceUrl);
-            XmlElement qualifying = doc.CreateElement("xades", "QualifyingProperties", XadesNamespace);
+            XmlElement signature = doc.CreateElement("Signature", SignedXml.XmlDsigNamespaceUrl);
+            signature.SetAttribute("Id", "Signature-" + id);
+            XmlElement signedInfo = Sig(signature, "SignedInfo");
+            Sig(signedInfo, "CanonicalizationMethod").SetAttribute("Algorithm", SignedXml.XmlDsigC14NTransformUrl);
+            Sig(signedInfo, "SignatureMethod").SetAttribute("Algorithm", parameters.SignatureMethod.Uri);
+            XmlElement documentReference = Sig(signedInfo, "Reference");
+            documentReference.SetAttribute("URI", "#" + parameters.ElementIdToSign);
+            XmlElement transforms = Sig(documentReference, "Transforms");
+            Sig(transforms, "Transform").SetAttribute("Algorithm", SignedXml.XmlDsigEnvelopedSignatureTransformUrl);
+            Sig(transforms, "Transform").SetAttribute("Algorithm", SignedXml.XmlDsigC14NTransformUrl);
+            Sig(documentReference, "DigestMethod").SetAttribute("Algorithm", digest.Uri);
+            Sig(documentReference, "DigestValue").InnerText = documentDigest;
+            XmlElement propertiesReference = Sig(signedInfo, "Reference");
+            propertiesReference.SetAttribute("Id", "SignedPropertiesReference-" + id);
+            propertiesReference.SetAttribute("Type", "http://uri.etsi.org/01903#SignedProperties");
+            propertiesReference.SetAttribute("URI", "#SignedProperties-" + id);
+            Sig(Sig(propertiesReference, "Transforms"), "Transform").SetAttribute("Algorithm", SignedXml.XmlDsigC14NTransformUrl);
+            Sig(propertiesReference, "DigestMethod").SetAttribute("Algorithm", digest.Uri);
+            XmlElement propertiesDigest = Sig(propertiesReference, "DigestValue");
+            XmlElement signatureValue = Sig(signature, "SignatureValue");
+            Sig(Sig(Sig(signature, "KeyInfo"), "X509Data"), "X509Certificate").InnerText = Convert.ToBase64String(certificate.RawData);
+
+            XmlElement qualifying = (XmlElement)Sig(signature, "Object").AppendChild(doc.CreateElement("xades", "QualifyingProperties", XadesNamespace));
             qualifying.SetAttribute("Target", "#Signature-" + id);
             XmlElement signedProperties = Add(qualifying, "SignedProperties");
             signedProperties.SetAttribute("Id", "SignedProperties-" + id);
@@ -212,31 +235,29 @@ namespace FirmaXadesNet
             XmlElement issuerSerial = Add(cert, "IssuerSerial");
             Ds(issuerSerial, "X509IssuerName").InnerText = certificate.Issuer;
             Ds(issuerSerial, "X509SerialNumber").InnerText = new System.Numerics.BigInteger(Unsigned(certificate.GetSerialNumber())).ToString();
-            var dataObject = new DataObject { Data = ToNodeList(qualifying) };
-            XmlElement objectElement = (XmlElement)placeholder.AppendChild(doc.ImportNode(dataObject.GetXml(), true));
+            target.AppendChild(signature);
 
-            XmlElement target = (XmlElement)doc.SelectSingleNode($"//*[@id='{parameters.ElementIdToSign}' or @Id='{parameters.ElementIdToSign}']");
-            target.AppendChild(placeholder);
-
-            var signedXml = new SignedXml(doc) { SigningKey = parameters.Signer.SigningKey };
-            signedXml.Signature.Id = "Signature-" + id;
-            signedXml.SignedInfo.SignatureMethod = parameters.SignatureMethod.Uri;
-            signedXml.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigExcC14NTransformUrl;
-            var documentReference = new Reference("#" + parameters.ElementIdToSign) { DigestMethod = digest.Uri };
-            documentReference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
-            documentReference.AddTransform(new XmlDsigExcC14NTransform());
-            signedXml.AddReference(documentReference);
-            var propertiesReference = new Reference("#SignedProperties-" + id) { DigestMethod = digest.Uri, Type = "http://uri.etsi.org/01903#SignedProperties" };
-            propertiesReference.AddTransform(new XmlDsigExcC14NTransform());
-            signedXml.AddReference(propertiesReference);
-            var keyInfo = new KeyInfo();
-            keyInfo.AddClause(new KeyInfoX509Data(certificate));
-            signedXml.KeyInfo = keyInfo;
-            signedXml.AddObject(new DataObject { Data = objectElement.ChildNodes });
-            signedXml.ComputeSignature();
-
-            target.ReplaceChild(doc.ImportNode(signedXml.GetXml(), true), placeholder);
+            propertiesDigest.InnerText = Convert.ToBase64String(digest.Compute(Canonical(signedProperties)));
+            using (var rsa = (RSA)parameters.Signer.SigningKey)
+                signatureValue.InnerText = Convert.ToBase64String(rsa.SignData(Canonical(signedInfo), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
             return new SignatureDocument { Document = doc };
+        }
+
+        /// <summary>
+        /// Inclusive C14N of an element's subtree where it stands (namespaces in scope included).
+        /// </summary>
+        internal static byte[] Canonical(XmlElement element)
+        {
+            var transform = new XmlDsigC14NTransform();
+            transform.LoadInput(element.SelectNodes("descendant-or-self::node()|descendant-or-self::*/@*|descendant-or-self::*/namespace::*"));
+            var output = new MemoryStream();
+            ((Stream)transform.GetOutput(typeof(Stream))).CopyTo(output);
+            return output.ToArray();
+        }
+
+        private static XmlElement Sig(XmlElement parent, string name)
+        {
+            return (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement(name, SignedXml.XmlDsigNamespaceUrl));
         }
 
         private static XmlElement Add(XmlElement parent, string name)
@@ -247,13 +268,6 @@ namespace FirmaXadesNet
         private static XmlElement Ds(XmlElement parent, string name)
         {
             return (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement("ds", name, SignedXml.XmlDsigNamespaceUrl));
-        }
-
-        private static XmlNodeList ToNodeList(XmlElement element)
-        {
-            var holder = element.OwnerDocument.CreateElement("holder");
-            holder.AppendChild(element);
-            return holder.ChildNodes;
         }
 
         /// <summary>

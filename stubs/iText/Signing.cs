@@ -298,7 +298,9 @@ namespace iText.Signatures
 
         public Task<byte[]> GetSignatureAsync(Stream stream)
         {
-            // PDFsharp's ranged stream cannot seek, which Stream.CopyTo may try: read it through.
+            // PDFsharp's ranged stream cannot seek, which Stream.CopyTo may try: read it through,
+            // from its start.
+            stream.Position = 0;
             var data = new MemoryStream();
             var buffer = new byte[81920];
             for (int read; (read = stream.Read(buffer, 0, buffer.Length)) > 0;)
