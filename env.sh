@@ -1,5 +1,5 @@
 # Sourced by test.sh and start.sh: the Debian packages the build, the program and the stand-ins need.
-PACKAGES="mono-complete xvfb xauth softhsm2 gcc libssl-dev fonts-liberation"
+PACKAGES="mono-complete xvfb xauth softhsm2 gcc libssl-dev openssl fonts-liberation"
 mkdir -p run
 
 install_packages() {

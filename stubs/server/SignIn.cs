@@ -147,8 +147,15 @@ public static class SignIn
         if (parts.Length != 3)
             return null;
         byte[] signature = HMACSHA256.HashData(SigningKey, Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]));
-        if (!CryptographicOperations.FixedTimeEquals(signature, FromBase64Url(parts[2])))
+        try
+        {
+            if (!CryptographicOperations.FixedTimeEquals(signature, FromBase64Url(parts[2])))
+                return null;
+        }
+        catch (FormatException)
+        {
             return null;
+        }
         using var claims = JsonDocument.Parse(FromBase64Url(parts[1]));
         if (claims.RootElement.GetProperty("exp").GetInt64() < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
             return null;

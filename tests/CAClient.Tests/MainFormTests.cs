@@ -177,6 +177,28 @@ namespace CAClient.Tests
         }
 
         [Fact]
+        public void ExpiredAccessTokenIsRenewedAndAnExpiredSessionReported()
+        {
+            FormDriver.Run(async () =>
+            {
+                MainForm main = await OpenMainForm();
+                string refreshToken = RestUtils.AuthResult.RefreshToken;
+                RestUtils.AuthResult.AccessToken = "expired.access.token";
+                Assert.Equal("1.1.0", (await RestUtils.GetSoftVersion(Const.APP_NAME)).Version);
+                Assert.NotEqual(refreshToken, RestUtils.AuthResult.RefreshToken);
+                Assert.NotEqual("expired.access.token", RestUtils.AuthResult.AccessToken);
+
+                RestUtils.AuthResult.AccessToken = "expired.access.token";
+                RestUtils.AuthResult.RefreshToken = refreshToken;
+                await Assert.ThrowsAsync<SessionExpiredException>(() => RestUtils.GetSoftVersion(Const.APP_NAME));
+                Assert.True(RestUtils.AuthResult.IsSessionExpired);
+                main.UpdateSessionEndTimeStatusBarItemCaption();
+                Assert.Equal(SessionExpiredException.MESSAGE_DEFAULT, FormDriver.Control<StatusStrip>(main, "StatusStrip").Items[1].Text);
+                main.Close();
+            });
+        }
+
+        [Fact]
         public void RenameToken()
         {
             FormDriver.Run(async () =>

@@ -164,6 +164,12 @@ namespace CAClient.Tests
             CryptoAPILib.CryptoAPI.CheckLogin(reader, "87654321", false);
             CryptoAPILib.CryptoAPI.SetTokenPin(reader, "87654321", "12345678");
             SmartCardLib.CryptoAPI.CheckLogin(reader, "12345678", false);
+
+            CryptoAPILib.CryptoAPI.ChangeTokenPINs(reader, SmartCardLib.CryptoAPI.DEFAULT_SOPIN, "so-pin-2", "11112222", "Token 1");
+            CryptoAPILib.CryptoAPI.CheckLogin(reader, "11112222", false);
+            Assert.ThrowsAny<Exception>(() => SmartCardLib.CryptoAPI.CheckLogin(reader, SmartCardLib.CryptoAPI.DEFAULT_SOPIN, true));
+            SmartCardLib.CryptoAPI.ChangeTokenPINs(reader, "so-pin-2", SmartCardLib.CryptoAPI.DEFAULT_SOPIN, "12345678", "Token 1");
+            SmartCardLib.CryptoAPI.CheckLogin(reader, "12345678", false);
         }
     }
 }
