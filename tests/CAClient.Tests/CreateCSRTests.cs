@@ -8,6 +8,15 @@ namespace CAClient.Tests
 {
     public class CreateCSRTests
     {
+        /// <summary>
+        /// A request made by CreateCSR for a new key.
+        /// </summary>
+        public static string Csr()
+        {
+            using (var rsa = new RSACryptoServiceProvider(2048))
+                return CryptoAPILib.CryptoAPI.CreateCSR(rsa, "CN=Сторонний, C=MD");
+        }
+
         [Fact]
         public void CreateCSRGivesVerifiablePemRequestWithSubject()
         {

@@ -4,6 +4,7 @@ using KeycloakAuth;
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
@@ -125,7 +126,18 @@ namespace CAClient.Tests
                 string serial = (string)Grid(main).Rows[row].Cells[1].Value;
                 var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadOnly);
-                Assert.True(store.Certificates.Find(X509FindType.FindBySerialNumber, serial, true).Cast<X509Certificate2>().Single().HasPrivateKey);
+                X509Certificate2 certificate = store.Certificates.Find(X509FindType.FindBySerialNumber, serial, true).Cast<X509Certificate2>().Single();
+                Assert.True(certificate.HasPrivateKey);
+                Assert.False(CryptoAPILib.CryptoAPI.IsCertificateValid(new X509Certificate2(TokenTests.Issue(CreateCSRTests.Csr())).RawData, out string error));
+                Assert.NotEmpty(error);
+
+                // The user picks the certificate in the picker; the request is signed with it.
+                SynchronizationContext.Current.Post(async _ => (await Dialog<Form>("Form")).DialogResult = DialogResult.OK, null);
+                string authRequest = Helpers.SignHelper.CreateCertificateAuthRequestSignedXmlString(new[] { serial });
+                var xml = new System.Xml.XmlDocument { PreserveWhitespace = true };
+                xml.LoadXml(authRequest);
+                Assert.Equal(serial, xml.DocumentElement.GetAttribute("CertificateSerialNumber"));
+                Assert.Contains("EncapsulatedTimeStamp", authRequest);
 
                 Grid(main).CurrentCell = Grid(main).Rows[row].Cells[0];
                 await Action(main, "CheckValiditySimpleButton");
