@@ -75,7 +75,7 @@ namespace CAClient
             this.CertificatesGridView.ReadOnly = true;
             this.CertificatesGridView.RowHeadersVisible = false;
             this.CertificatesGridView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.CertificatesGridView.Size = new System.Drawing.Size(760, 300);
+            this.CertificatesGridView.Size = new System.Drawing.Size(876, 300);
             this.CertificatesGridView.TabIndex = 3;
             this.RequestIdColumn.HeaderText = "Запрос";
             this.RequestIdColumn.Width = 60;
@@ -110,35 +110,35 @@ namespace CAClient
             this.WriteToTokenSimpleButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.WriteToTokenSimpleButton.Location = new System.Drawing.Point(118, 380);
             this.WriteToTokenSimpleButton.Name = "WriteToTokenSimpleButton";
-            this.WriteToTokenSimpleButton.Size = new System.Drawing.Size(110, 25);
+            this.WriteToTokenSimpleButton.Size = new System.Drawing.Size(140, 25);
             this.WriteToTokenSimpleButton.TabIndex = 6;
             this.WriteToTokenSimpleButton.Text = "Записать на токен";
             this.WriteToTokenSimpleButton.Click += new System.EventHandler(this.WriteToTokenSimpleButton_Click);
             this.RevokeSimpleButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            this.RevokeSimpleButton.Location = new System.Drawing.Point(234, 380);
+            this.RevokeSimpleButton.Location = new System.Drawing.Point(264, 380);
             this.RevokeSimpleButton.Name = "RevokeSimpleButton";
-            this.RevokeSimpleButton.Size = new System.Drawing.Size(150, 25);
+            this.RevokeSimpleButton.Size = new System.Drawing.Size(190, 25);
             this.RevokeSimpleButton.TabIndex = 7;
             this.RevokeSimpleButton.Text = "Отозвать/приостановить";
             this.RevokeSimpleButton.Click += new System.EventHandler(this.RevokeSimpleButton_Click);
             this.ResumeSimpleButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            this.ResumeSimpleButton.Location = new System.Drawing.Point(390, 380);
+            this.ResumeSimpleButton.Location = new System.Drawing.Point(460, 380);
             this.ResumeSimpleButton.Name = "ResumeSimpleButton";
-            this.ResumeSimpleButton.Size = new System.Drawing.Size(100, 25);
+            this.ResumeSimpleButton.Size = new System.Drawing.Size(110, 25);
             this.ResumeSimpleButton.TabIndex = 8;
             this.ResumeSimpleButton.Text = "Возобновить";
             this.ResumeSimpleButton.Click += new System.EventHandler(this.ResumeSimpleButton_Click);
             this.CheckValiditySimpleButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            this.CheckValiditySimpleButton.Location = new System.Drawing.Point(496, 380);
+            this.CheckValiditySimpleButton.Location = new System.Drawing.Point(576, 380);
             this.CheckValiditySimpleButton.Name = "CheckValiditySimpleButton";
             this.CheckValiditySimpleButton.Size = new System.Drawing.Size(100, 25);
             this.CheckValiditySimpleButton.TabIndex = 9;
             this.CheckValiditySimpleButton.Text = "Проверить";
             this.CheckValiditySimpleButton.Click += new System.EventHandler(this.CheckValiditySimpleButton_Click);
             this.ChangeTokenNameSimpleButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            this.ChangeTokenNameSimpleButton.Location = new System.Drawing.Point(602, 380);
+            this.ChangeTokenNameSimpleButton.Location = new System.Drawing.Point(682, 380);
             this.ChangeTokenNameSimpleButton.Name = "ChangeTokenNameSimpleButton";
-            this.ChangeTokenNameSimpleButton.Size = new System.Drawing.Size(170, 25);
+            this.ChangeTokenNameSimpleButton.Size = new System.Drawing.Size(206, 25);
             this.ChangeTokenNameSimpleButton.TabIndex = 10;
             this.ChangeTokenNameSimpleButton.Text = "Переименовать токен";
             this.ChangeTokenNameSimpleButton.Click += new System.EventHandler(this.ChangeTokenNameSimpleButton_Click);
@@ -152,7 +152,7 @@ namespace CAClient
             // 
             // MainForm
             // 
-            this.ClientSize = new System.Drawing.Size(784, 440);
+            this.ClientSize = new System.Drawing.Size(900, 440);
             this.Controls.Add(this.ClientLabelControl);
             this.Controls.Add(this.CardReaderLabelControl);
             this.Controls.Add(this.CardReadersComboBoxEdit);
