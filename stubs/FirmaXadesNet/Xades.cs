@@ -93,21 +93,7 @@ namespace FirmaXadesNet.Clients
         /// </summary>
         internal byte[] GetTimeStamp(byte[] digest, Crypto.DigestMethod digestMethod)
         {
-            var generator = new TimeStampRequestGenerator();
-            generator.SetCertReq(true);
-            TimeStampRequest request = generator.Generate(digestMethod.Oid, digest, new Org.BouncyCastle.Math.BigInteger(64, new Random()));
-            using (var http = new HttpClient())
-            {
-                var content = new ByteArrayContent(request.GetEncoded());
-                content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/timestamp-query");
-                HttpResponseMessage answer = http.PostAsync(_url, content).GetAwaiter().GetResult();
-                answer.EnsureSuccessStatusCode();
-                var response = new TimeStampResponse(answer.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
-                response.Validate(request);
-                if (response.TimeStampToken == null)
-                    throw new Exception("TSA refused the request: " + response.GetStatusString());
-                return response.TimeStampToken.GetEncoded();
-            }
+            return StandIn.Tsa.TimeStampRequester.GetToken(_url, digestMethod.Oid, digest);
         }
     }
 }

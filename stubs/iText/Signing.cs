@@ -190,22 +190,8 @@ namespace iText.Signatures
         /// </summary>
         public byte[] GetTimeStampToken(byte[] imprint)
         {
-            var generator = new TimeStampRequestGenerator();
-            generator.SetCertReq(true);
             DerObjectIdentifier digestOid = _digestAlgorithm == "SHA-512" ? NistObjectIdentifiers.IdSha512 : NistObjectIdentifiers.IdSha256;
-            TimeStampRequest request = generator.Generate(digestOid, imprint, new Org.BouncyCastle.Math.BigInteger(64, new Random()));
-            using (var http = new HttpClient())
-            {
-                var content = new ByteArrayContent(request.GetEncoded());
-                content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/timestamp-query");
-                HttpResponseMessage answer = http.PostAsync(_url, content).GetAwaiter().GetResult();
-                answer.EnsureSuccessStatusCode();
-                var response = new TimeStampResponse(answer.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
-                response.Validate(request);
-                if (response.TimeStampToken == null)
-                    throw new Exception("TSA refused the request: " + response.GetStatusString());
-                return response.TimeStampToken.GetEncoded();
-            }
+            return StandIn.Tsa.TimeStampRequester.GetToken(_url, digestOid, imprint);
         }
 
         internal byte[] Digest(byte[] data)
