@@ -266,6 +266,24 @@ static int load_containers(Provider *prov)
     return prov->count;
 }
 
+/* The user's My store: Mono names a certificate's key by the uppercase hex hash of its TBSCertificate,
+ * with the certificate's own signature hash. Gives that name and the store file's path. */
+static void my_store_entry(X509 *x, char hex[129], char *storePath, size_t size)
+{
+    unsigned char *tbs = NULL, md[64];
+    unsigned int mdLen;
+    int tbsLen = i2d_re_X509_tbs(x, &tbs);
+    int nid = X509_get_signature_nid(x);
+    EVP_Digest(tbs, tbsLen, md, &mdLen, EVP_get_digestbynid(nid == NID_sha1WithRSAEncryption ? NID_sha1 : nid == NID_sha512WithRSAEncryption ? NID_sha512 : nid == NID_sha384WithRSAEncryption ? NID_sha384 : NID_sha256), NULL);
+    for (unsigned int i = 0; i < mdLen; i++)
+        sprintf(hex + 2 * i, "%02X", md[i]);
+    OPENSSL_free(tbs);
+    char store[512];
+    snprintf(store, sizeof store, "%s/.mono/certs/My", config_dir());
+    mkdirs(store);
+    snprintf(storePath, size, "%s/%s.cer", store, hex);
+}
+
 /* ---------- advapi32 ---------- */
 
 BOOL CryptAcquireContextA(uintptr_t *phProv, const char *pszContainer, const char *pszProvider, DWORD dwProvType, DWORD dwFlags)
@@ -316,18 +334,11 @@ BOOL CryptAcquireContextA(uintptr_t *phProv, const char *pszContainer, const cha
                 /* the certificate and its key leave the user's store too */
                 const unsigned char *p = (const unsigned char *)cert;
                 X509 *x = d2i_X509(NULL, &p, certLen);
-                unsigned char *tbs = NULL, md[64];
-                unsigned int mdLen;
-                int tbsLen = i2d_re_X509_tbs(x, &tbs);
-                EVP_Digest(tbs, tbsLen, md, &mdLen, EVP_get_digestbynid(X509_get_signature_nid(x) == NID_sha1WithRSAEncryption ? NID_sha1 : X509_get_signature_nid(x) == NID_sha512WithRSAEncryption ? NID_sha512 : NID_sha256), NULL);
-                char hex[129];
-                for (unsigned int i = 0; i < mdLen; i++) sprintf(hex + 2 * i, "%02X", md[i]);
-                char keyPath[1024], storePath[1024];
+                char hex[129], keyPath[1024], storePath[1024];
+                my_store_entry(x, hex, storePath, sizeof storePath);
                 mono_key_path(keyPath, sizeof keyPath, hex, guid);
                 unlink(keyPath);
-                snprintf(storePath, sizeof storePath, "%s/.mono/certs/My/%s.cer", config_dir(), hex);
                 unlink(storePath);
-                OPENSSL_free(tbs);
                 X509_free(x);
                 unlink(path);
             }
@@ -470,21 +481,11 @@ BOOL CryptSetKeyParam(uintptr_t hKey, DWORD dwParam, const unsigned char *pbData
     container_path(path, sizeof path, key->prov->container, "cer");
     write_file(path, pbData, length);
 
-    /* into the user's My store; Mono links it to the key named by the hex hash of its TBSCertificate */
-    unsigned char *tbs = NULL, md[64];
-    unsigned int mdLen;
-    int tbsLen = i2d_re_X509_tbs(x, &tbs);
-    int nid = X509_get_signature_nid(x);
-    EVP_Digest(tbs, tbsLen, md, &mdLen, EVP_get_digestbynid(nid == NID_sha1WithRSAEncryption ? NID_sha1 : nid == NID_sha512WithRSAEncryption ? NID_sha512 : nid == NID_sha384WithRSAEncryption ? NID_sha384 : NID_sha256), NULL);
-    char hex[129], store[512], storePath[1024];
-    for (unsigned int i = 0; i < mdLen; i++)
-        sprintf(hex + 2 * i, "%02X", md[i]);
+    /* into the user's My store with its private key */
+    char hex[129], storePath[1024];
+    my_store_entry(x, hex, storePath, sizeof storePath);
     write_mono_key(hex, rsa);
-    snprintf(store, sizeof store, "%s/.mono/certs/My", config_dir());
-    mkdirs(store);
-    snprintf(storePath, sizeof storePath, "%s/%s.cer", store, hex);
     write_file(storePath, pbData, length);
-    OPENSSL_free(tbs);
     X509_free(x);
     RSA_free(rsa);
     return 1;
