@@ -1,8 +1,6 @@
 using CAClient.Helpers;
-using CommonLib;
 using CommonLib.Common;
 using CommonLib.Dto;
-using CryptoAPILib;
 using DevExpress.XtraEditors;
 using System;
 using System.Security.Cryptography.X509Certificates;
@@ -15,7 +13,6 @@ namespace CAClient
     /// </summary>
     public partial class DocSigningForm : XtraForm
     {
-        private readonly ClientDto _clientDto;
         private readonly byte[] _pdfBytes;
         private readonly PostSignedAction _postSignedAction;
         private readonly DocumentRegistryDto _documentRegistryDto;
@@ -26,7 +23,6 @@ namespace CAClient
                               DocumentRegistryDto documentRegistryDto, CertificateDto certificateDto, string[] serialNumbers)
         {
             InitializeComponent();
-            _clientDto = clientDto;
             _pdfBytes = pdfBytes;
             _postSignedAction = postSignedAction;
             _documentRegistryDto = documentRegistryDto;
@@ -50,10 +46,7 @@ namespace CAClient
                                      $"Сертификат {certificate.SerialNumber}\nДействителен с {certificate.NotBefore:dd.MM.yyyy} по {certificate.NotAfter:dd.MM.yyyy}";
                 byte[] pdfSignedBytes = PdfSignerHelper.Sign(_pdfBytes, certificate, description);
 
-                string cardReader = CryptoAPI.GetCertificateCardReaderName(certificate, CommonObject.WriteLog);
-                string tokenSerialNumber = CryptoAPI.GetCardSerialNumber(cardReader);
-
-                if (await _postSignedAction(pdfSignedBytes, _certificateDto, _documentRegistryDto, tokenSerialNumber, certificate))
+                if (await _postSignedAction(pdfSignedBytes, _certificateDto, _documentRegistryDto, MainForm.GetTokenSerialNumber(certificate), certificate))
                     DialogResult = DialogResult.OK;
             }
             catch (Exception ex)

@@ -133,14 +133,15 @@ namespace CAClient
             var onTokens = new HashSet<string>(CardReadersComboBoxEdit.Properties.Items.Cast<string>()
                 .SelectMany(reader => CryptoAPI.GetCertificates(reader, CommonObject.WriteLog))
                 .Select(certificate => Utils.NormalizeHexString(certificate.SerialNumber)));
-            foreach (CertificateDto certificate in _certificates)
-                certificate.IsCertificateWrittenToSmartCard = certificate.SerialNumber != null && onTokens.Contains(Utils.NormalizeHexString(certificate.SerialNumber));
             CertificatesGridView.Rows.Clear();
             foreach (CertificateDto certificate in _certificates)
+            {
+                certificate.IsCertificateWrittenToSmartCard = certificate.SerialNumber != null && onTokens.Contains(Utils.NormalizeHexString(certificate.SerialNumber));
                 CertificatesGridView.Rows.Add(certificate.RequestId, certificate.SerialNumber, certificate.CommonName,
                     CertificateHelper.GetCertificateClientStatusSimpleName(certificate.CertificateClientStatus),
                     certificate.NotBefore?.ToString("dd.MM.yyyy"), certificate.NotAfter?.ToString("dd.MM.yyyy"),
                     certificate.IsCertificateWrittenToSmartCard ? "Да" : "Нет");
+            }
         }
 
         private void RefreshCardReaders()
@@ -315,7 +316,10 @@ namespace CAClient
             });
         }
 
-        private static string GetTokenSerialNumber(X509Certificate2 certificate)
+        /// <summary>
+        /// The serial number of the connected token that holds the certificate, or null.
+        /// </summary>
+        internal static string GetTokenSerialNumber(X509Certificate2 certificate)
         {
             string cardReader = CryptoAPI.GetCertificateCardReaderName(certificate, CommonObject.WriteLog);
             return cardReader == null ? null : CryptoAPI.GetCardSerialNumber(cardReader);

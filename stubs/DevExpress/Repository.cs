@@ -83,11 +83,6 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class RepositoryItemMemoEdit : RepositoryItemTextEdit
-    {
-        internal RepositoryItemMemoEdit(TextBox owner) : base(owner) { }
-    }
-
     public class RepositoryItemComboBox : RepositoryItem
     {
         private ComboBox ComboBox { get { return (ComboBox)Owner; } }

@@ -84,7 +84,6 @@ namespace iText.Signatures
     public interface IExternalSignature
     {
         string GetDigestAlgorithmName();
-        string GetSignatureAlgorithmName();
         byte[] Sign(byte[] message);
     }
 
@@ -100,8 +99,6 @@ namespace iText.Signatures
         }
 
         public string GetDigestAlgorithmName() => _digestAlgorithm;
-
-        public string GetSignatureAlgorithmName() => "RSA";
 
         public byte[] Sign(byte[] message) => _rsa.SignData(message, new HashAlgorithmName(_digestAlgorithm.Replace("-", "")), RSASignaturePadding.Pkcs1);
     }
@@ -151,25 +148,19 @@ namespace iText.Signatures
         public OCSPVerifier(object verifier, object ocspVerifier) { }
     }
 
-    public interface IOcspClient
-    {
-        byte[] GetEncoded(IX509Certificate checkCert, IX509Certificate issuerCert, string url);
-    }
+    public interface IOcspClient { }
 
     /// <summary>
-    /// OCSP responses for certificates that name an OCSP responder; the test CA's certificates name none.
+    /// The test CA's certificates name no OCSP responder, so the signature carries no OCSP response.
     /// </summary>
     public class OcspClientBouncyCastle : IOcspClient
     {
         public OcspClientBouncyCastle(OCSPVerifier verifier) { }
-
-        public byte[] GetEncoded(IX509Certificate checkCert, IX509Certificate issuerCert, string url) => null;
     }
 
     public interface ITSAClient
     {
         byte[] GetTimeStampToken(byte[] imprint);
-        string GetDigestAlgorithm();
     }
 
     public class TSAClientBouncyCastle : ITSAClient
@@ -182,8 +173,6 @@ namespace iText.Signatures
             _url = url;
             _digestAlgorithm = digestAlgorithm;
         }
-
-        public string GetDigestAlgorithm() => _digestAlgorithm;
 
         /// <summary>
         /// Asks the TSA for a token over the given digest (RFC 3161), and checks that the answer is for it.

@@ -18,11 +18,6 @@ namespace CAClient.Tests
     {
         public static readonly List<string> Messages = new List<string>();
 
-        /// <summary>
-        /// The answer given to the next Yes/No message boxes.
-        /// </summary>
-        public static DialogResult ConfirmAnswer = DialogResult.Yes;
-
         private static SynchronizationContext _ui;
 
         /// <summary>
@@ -61,7 +56,6 @@ namespace CAClient.Tests
             Exception error = null;
             var done = new ManualResetEventSlim();
             lock (Messages) Messages.Clear();
-            ConfirmAnswer = DialogResult.Yes;
             UI.Post(async _ =>
             {
                 try { await body(); }
@@ -89,7 +83,7 @@ namespace CAClient.Tests
                 var text = (string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 var buttons = (MessageBoxButtons)form.GetType().GetField("msgbox_buttons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                 lock (Messages) Messages.Add(text);
-                form.DialogResult = buttons == MessageBoxButtons.YesNo ? ConfirmAnswer : DialogResult.OK;
+                form.DialogResult = buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
             }
         }
 
