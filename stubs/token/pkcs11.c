@@ -2,8 +2,9 @@
  * Stand-in for the token vendor's PKCS#11 library (eps2003csp11.dll): SoftHSM2 with the two
  * behaviours of the vendor's token that the program relies on. Setting CKA_LABEL on a data object
  * of the application "TokenApplication" renames the token (the name is kept in $TOKEN_DIR and
- * reported by C_GetTokenInfo), such a data object is public unless said otherwise (SoftHSM makes
- * objects private by default), and C_Logout without a login succeeds. Everything else is SoftHSM's.
+ * reported by C_GetTokenInfo until C_InitToken empties the token), such a data object is public
+ * unless said otherwise (SoftHSM makes objects private by default), and C_Logout without a login
+ * succeeds. Everything else is SoftHSM's.
  */
 #include <dlfcn.h>
 #include <stdio.h>
@@ -19,7 +20,7 @@ typedef CK_RV (*Fn)();
 typedef struct { CK_VERSION version; Fn f[68]; } CK_FUNCTION_LIST;
 
 /* indexes in CK_FUNCTION_LIST (PKCS#11 v2.x order) */
-enum { F_GetTokenInfo = 6, F_GetSessionInfo = 15, F_Logout = 19, F_CreateObject = 20, F_GetAttributeValue = 24, F_SetAttributeValue = 25 };
+enum { F_GetTokenInfo = 6, F_InitToken = 9, F_GetSessionInfo = 15, F_Logout = 19, F_CreateObject = 20, F_GetAttributeValue = 24, F_SetAttributeValue = 25 };
 #define CKA_CLASS 0x0
 #define CKA_PRIVATE 0x2
 #define CKA_LABEL 0x3
@@ -52,6 +53,20 @@ static CK_RV GetTokenInfo(CK_SLOT_ID slot, CK_TOKEN_INFO *info)
             memset(info->label, ' ', 32);
             memcpy(info->label, label, n);
         }
+    }
+    return rv;
+}
+
+/* a re-initialised token is empty: it no longer has the name its data object gave it, only the label */
+static CK_RV InitToken(CK_SLOT_ID slot, unsigned char *pin, CK_ULONG pinLength, unsigned char *label)
+{
+    CK_TOKEN_INFO info;
+    char path[512];
+    int named = real->f[F_GetTokenInfo](slot, &info) == 0;
+    CK_RV rv = real->f[F_InitToken](slot, pin, pinLength, label);
+    if (rv == 0 && named) {
+        label_path(path, sizeof path, info.serialNumber);
+        remove(path);
     }
     return rv;
 }
@@ -123,6 +138,7 @@ CK_RV C_GetFunctionList(CK_FUNCTION_LIST **list)
             return 5; /* CKR_GENERAL_ERROR */
         shim = *real;
         shim.f[F_GetTokenInfo] = (Fn)GetTokenInfo;
+        shim.f[F_InitToken] = (Fn)InitToken;
         shim.f[F_Logout] = (Fn)Logout;
         shim.f[F_CreateObject] = (Fn)CreateObject;
         shim.f[F_SetAttributeValue] = (Fn)SetAttributeValue;

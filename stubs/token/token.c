@@ -405,6 +405,18 @@ BOOL CryptSetProvParam(uintptr_t hProv, DWORD dwParam, const void *pbData, DWORD
     return dwParam == PP_UI_PROMPT ? 1 : fail(ERROR_INVALID_PARAMETER);
 }
 
+/* Mono pads D to the modulus' length, and P, Q, DP, DQ and InverseQ to half of it, when it exports a key;
+ * its BoringSSL-backed certificate refuses such a non-minimal DER integer and drops the private key.
+ * The token makes only keys whose parts fill those lengths. */
+static int fills_mono_padding(RSA *rsa)
+{
+    const BIGNUM *d, *dp, *dq, *qi;
+    int len = RSA_size(rsa);
+    RSA_get0_key(rsa, NULL, NULL, &d);
+    RSA_get0_crt_params(rsa, &dp, &dq, &qi);
+    return BN_num_bytes(d) == len && BN_num_bytes(dp) == len / 2 && BN_num_bytes(dq) == len / 2 && BN_num_bytes(qi) == len / 2;
+}
+
 BOOL CryptGenKey(uintptr_t hProv, DWORD algid, DWORD dwFlags, uintptr_t *phKey)
 {
     Provider *prov = (Provider *)hProv;
@@ -414,7 +426,10 @@ BOOL CryptGenKey(uintptr_t hProv, DWORD algid, DWORD dwFlags, uintptr_t *phKey)
     RSA *rsa = RSA_new();
     BIGNUM *e = BN_new();
     BN_set_word(e, 65537);
-    if (!RSA_generate_key_ex(rsa, bits, e, NULL) || write_mono_key(prov->container, rsa) != 0) {
+    int made;
+    while ((made = RSA_generate_key_ex(rsa, bits, e, NULL)) && !fills_mono_padding(rsa))
+        ;
+    if (!made || write_mono_key(prov->container, rsa) != 0) {
         RSA_free(rsa);
         BN_free(e);
         return fail(NTE_BAD_KEY);
