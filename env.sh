@@ -35,3 +35,10 @@ point_tsa_host() {
 provide_font() {
     ln -sf /usr/share/fonts/truetype/liberation/LiberationSerif-Regular.ttf "$1/c:\\Windows\\Fonts\\times.ttf"
 }
+
+# Runs a command under its own Xvfb. Xvfb resets when its last client leaves, and Mono's WinForms
+# opens and closes a first connection before its real one, which fails when it meets that reset
+# (the program then can't open the display): the server is kept from resetting.
+xvfb_run() {
+    xvfb-run -a -s "-screen 0 1280x1024x24 -noreset" "$@"
+}

@@ -16,4 +16,4 @@ dotnet stubs/server/bin/Debug/net10.0/server.dll --urls "http://127.0.0.1:8080;h
 for _ in $(seq 100); do (exec 3<>/dev/tcp/127.0.0.1/8080) 2>/dev/null && break; sleep 0.2; done
 echo "Stand-in server log (one-time and e-mail codes): run/server.log"
 cd "$app"
-if [ -n "${DISPLAY:-}" ]; then mono CAClient.exe; else xvfb-run -a mono CAClient.exe; fi
+if [ -n "${DISPLAY:-}" ]; then mono CAClient.exe; else xvfb_run mono CAClient.exe; fi

@@ -14,7 +14,7 @@ trust_test_ca
 point_tsa_host
 provide_font tests/CAClient.Tests/bin/Debug/net48
 set +e
-xvfb-run -a dotnet test CAClient.slnx --no-build 2>&1 | tee run/test.log
+xvfb_run dotnet test CAClient.slnx --no-build 2>&1 | tee run/test.log
 status=${PIPESTATUS[0]}
 set -e
 passed=$(grep -oP 'Passed:\s+\K\d+' run/test.log | awk '{s+=$1} END {print s+0}')
