@@ -62,9 +62,9 @@ static CK_RV InitToken(CK_SLOT_ID slot, unsigned char *pin, CK_ULONG pinLength, 
 {
     CK_TOKEN_INFO info;
     char path[512];
-    int named = real->f[F_GetTokenInfo](slot, &info) == 0;
+    int serialKnown = real->f[F_GetTokenInfo](slot, &info) == 0;
     CK_RV rv = real->f[F_InitToken](slot, pin, pinLength, label);
-    if (rv == 0 && named) {
+    if (rv == 0 && serialKnown) {
         label_path(path, sizeof path, info.serialNumber);
         remove(path);
     }
