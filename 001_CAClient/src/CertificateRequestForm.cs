@@ -417,10 +417,11 @@ namespace CAClient
 
                 Guid confirmationId = await RestUtils.AddConfirmation(email);
 
-                var confirmationForm = new ConfirmationForm(email, confirmationId);
-
-                // The confirmed state lasts only until the e-mail text next changes.
-                this.IsEMailConfirmed = confirmationForm.ShowDialog() == DialogResult.OK;
+                using (var confirmationForm = new ConfirmationForm(email, confirmationId))
+                {
+                    // The confirmed state lasts only until the e-mail text next changes.
+                    this.IsEMailConfirmed = confirmationForm.ShowDialog() == DialogResult.OK;
+                }
             }
             catch (Exception exc)
             {

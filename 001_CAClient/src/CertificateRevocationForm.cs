@@ -158,13 +158,15 @@ namespace CAClient
                     string[] serialNumbers = { _currentCertRow.SerialNumber };
                     // PostSignedAction is handed to the signing form as the callback that runs
                     // with the signed PDF.
-                    DocSigningForm docSigningForm = new DocSigningForm(_clientDto, result.ReportPdfBytes, PostSignedAction, docName, result.DocumentRegistryDto,
-                                                                       _currentCertRow, serialNumbers);
-                    // The form closes only when signing succeeds. Otherwise it stays open so the
-                    // user can try again.
-                    if (docSigningForm.ShowDialog() == DialogResult.OK)
+                    using (DocSigningForm docSigningForm = new DocSigningForm(_clientDto, result.ReportPdfBytes, PostSignedAction, docName, result.DocumentRegistryDto,
+                                                                              _currentCertRow, serialNumbers))
                     {
-                        Close();
+                        // The form closes only when signing succeeds. Otherwise it stays open so
+                        // the user can try again.
+                        if (docSigningForm.ShowDialog() == DialogResult.OK)
+                        {
+                            Close();
+                        }
                     }
 
                 }

@@ -56,9 +56,11 @@ namespace CAClient
             // If the entry assembly carries no Authenticode signature, this stays null and the
             // load handler skips every check.
             _mainAssemblySignerPublicKey = signingCert?.GetPublicKeyString();
-            // Only assemblies loaded after this subscription raise the event. Any already in the
-            // domain are never checked.
+            // Only assemblies loaded after this subscription raise the event. Those already in the
+            // domain, such as the libraries loaded when Main itself was compiled, are checked here.
             AppDomain.CurrentDomain.AssemblyLoad += MyAssemblyLoadEventHandler;
+            foreach (Assembly loadedAssembly in AppDomain.CurrentDomain.GetAssemblies())
+                MyAssemblyLoadEventHandler(null, new AssemblyLoadEventArgs(loadedAssembly));
 
 
             KeycloakSettings keycloakSettings = new KeycloakSettings()
@@ -82,8 +84,8 @@ namespace CAClient
         }
 
         /// <summary>
-        /// Raised once per loaded assembly. The load itself is not cancelled here; the handler can
-        /// only ask the application to exit.
+        /// Raised once per loaded assembly. The load itself is not cancelled here; the handler ends
+        /// the process, as a message loop may not be running yet.
         /// </summary>
         static void MyAssemblyLoadEventHandler(object sender, AssemblyLoadEventArgs args)
         {
@@ -100,7 +102,7 @@ namespace CAClient
                     if (!string.Equals(_mainAssemblySignerPublicKey, publicKey))
                     {
                         MessageBox.Show(text: $@"Сборка {assemblyName} не имеет цифровой подписи издателя ""CAIDC"". Приложение будет закрыто.", @"Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                        WinFormsApp.Exit();
+                        Environment.Exit(1);
                     }
                 }
             }

@@ -198,10 +198,10 @@ namespace SmartCardLib
 
         public static string CreateCSR(RSACryptoServiceProvider rsaProvider, string subjectName)
         {
-            // Every double quote in the subject becomes three before the distinguished name is
-            // parsed, so a"b becomes a"""b. The request is signed with SHA-512 and PKCS#1 v1.5
-            // padding, using the card key behind rsaProvider.
-            CertificateRequest certRequest = new CertificateRequest(subjectName.Replace("\"", "\"\"\""), rsaProvider, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
+            // The subject's values come quoted where they need it (SubjectDto.SubjectName). The
+            // request is signed with SHA-512 and PKCS#1 v1.5 padding, using the card key behind
+            // rsaProvider.
+            CertificateRequest certRequest = new CertificateRequest(subjectName, rsaProvider, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
             byte[] requestBytes = certRequest.CreateSigningRequest();
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("-----BEGIN CERTIFICATE REQUEST-----");

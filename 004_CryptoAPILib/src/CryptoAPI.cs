@@ -194,9 +194,8 @@ namespace CryptoAPILib
         /// </summary>
         public static string CreateCSR(RSACryptoServiceProvider rsaProvider, string subjectName)
         {
-            // Each double quote in the subject is replaced by three double quotes before the
-            // distinguished name is parsed.
-            CertificateRequest request = new CertificateRequest(subjectName.Replace("\"", "\"\"\""), rsaProvider, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
+            // The subject's values come quoted where they need it (SubjectDto.SubjectName).
+            CertificateRequest request = new CertificateRequest(subjectName, rsaProvider, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
 
             // The key usage extension is marked critical and asks for signature, non-repudiation
             // and encipherment uses.

@@ -45,6 +45,12 @@ namespace CAClient.Tests
         }
 
         [Fact]
+        public void PrepareStringForFileNameDropsCharactersWindowsRefuses()
+        {
+            Assert.Equal("ООО Ромашка 12.pdf", Utils.PrepareStringForFileName("ООО \"Ромашка\" 1/2.pdf"));
+        }
+
+        [Fact]
         public void GenerateRandomCodeBoundsAndErrors()
         {
             for (int i = 0; i < 50; i++)

@@ -1,6 +1,7 @@
 using Org.BouncyCastle.OpenSsl;
 using Org.BouncyCastle.Pkcs;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Xunit;
 
@@ -33,6 +34,19 @@ namespace CAClient.Tests
                     Assert.Contains("O=Ромашка", info.Subject.ToString());
                     Assert.Equal(rsa.ExportParameters(false).Modulus, ((Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)request.GetPublicKey()).Modulus.ToByteArrayUnsigned());
                 }
+            }
+        }
+
+        [Fact]
+        public void RequestSubjectKeepsOrganizationNameWithCommaAndQuotes()
+        {
+            var subject = new CommonLib.Dto.SubjectDto { LastName = "Иванов", FirstName = "Иван", EMail = "ivanov@example.md", OrgName = "ООО \"Ромашка\", филиал" };
+            using (var rsa = new RSACryptoServiceProvider(2048))
+            {
+                var request = (Pkcs10CertificationRequest)new PemReader(new StringReader(CryptoAPILib.CryptoAPI.CreateCSR(rsa, subject.SubjectName))).ReadObject();
+                var name = request.GetCertificationRequestInfo().Subject;
+                Assert.Equal(new[] { "ООО \"Ромашка\", филиал" }, name.GetValueList(Org.BouncyCastle.Asn1.X509.X509Name.O).Cast<string>());
+                Assert.Equal(new[] { "Тирасполь" }, name.GetValueList(Org.BouncyCastle.Asn1.X509.X509Name.L).Cast<string>());
             }
         }
     }

@@ -164,13 +164,13 @@ namespace CommonLib.Common
         public static string PrepareStringForFileName(string str)
         {
             // Only the listed characters are removed, and the opening guillemet is among them.
-            // Other characters not allowed in Windows file names, such as the double quote and the
-            // closing guillemet, pass through unchanged. A null input throws.
+            // The closing guillemet passes through unchanged. A null input throws.
             return str.Replace("/", "")
                 .Replace("\\", "")
                 .Replace(":", "")
                 .Replace("*", "")
                 .Replace("?", "")
+                .Replace("\"", "")
                 .Replace("«", "")
                 .Replace("<", "")
                 .Replace(">", "")

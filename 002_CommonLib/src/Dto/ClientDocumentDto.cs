@@ -17,8 +17,7 @@ namespace CommonLib.Dto
             {
                 // This throws when DocumentExt is null. Dots are removed, so ".JPG" becomes "jpg".
                 string ext = DocumentExt.ToLower().Replace(".", "");
-                // This is a substring test on "jpg jpeg", so "jp", "g" and "" also count as JPEG.
-                return ("jpg jpeg").Contains(ext);
+                return ext == "jpg" || ext == "jpeg";
             }
         }
         public byte[] DocumentBody { get; set; }

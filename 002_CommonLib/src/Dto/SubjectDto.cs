@@ -140,16 +140,19 @@ namespace CommonLib.Dto
         public string SubjectName
         {
             // Builds the subject DN in the order CN, E, optional O, then a fixed L and C. An empty
-            // EMail still writes "E=".
+            // EMail still writes "E=". A value holding a separator or a quote is quoted, with its
+            // quotes doubled.
             get
             {            
+                string Quote(string value) => value != null && value.IndexOfAny(new[] { ',', ';', '+', '=', '"', '<', '>', '#', '\n' }) >= 0
+                    ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
                 StringBuilder result = new StringBuilder();
-                result.Append("CN=" + CommonName + ",E=" + EMail);
+                result.Append("CN=" + Quote(CommonName) + ",E=" + Quote(EMail));
                 // The O component is added only for a non-empty organization name, so individuals
                 // get none.
                 if (!string.IsNullOrEmpty(OrgName))
                 {
-                    result.Append(",O=" + OrgName);
+                    result.Append(",O=" + Quote(OrgName));
                 }
                 // Locality and country are fixed and do not come from any subject field.
                 result.Append(",L=Тирасполь");

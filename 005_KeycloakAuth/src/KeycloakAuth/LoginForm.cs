@@ -192,7 +192,7 @@ namespace KeycloakAuth
 				}
 				else if (ConfirmOTPCodePanel.Visible)
 				{
-					ConfirmOTPCode();
+					await ConfirmOTPCode();
 				}
 			}
 			catch (Exception ex)
@@ -359,7 +359,7 @@ namespace KeycloakAuth
 		/// <summary>
 		/// Выполнить проверку кода OTP
 		/// </summary>
-		private async void ConfirmOTPCode()
+		private async Task ConfirmOTPCode()
 		{
 			try
 			{
@@ -453,7 +453,7 @@ namespace KeycloakAuth
 				}
 				else if (_confirmOTPCodeResponse.ResponseUri.AbsoluteUri.Contains(_keycloakSettings.SuccessPageUrl))
 				{
-					ProcessSuccessUrl();
+					await ProcessSuccessUrl();
 				}
 				else
 				{
@@ -471,7 +471,7 @@ namespace KeycloakAuth
 		/// <summary>
 		/// Обработать успешное выполнение аутентификации
 		/// </summary>
-		private async void ProcessSuccessUrl()
+		private async Task ProcessSuccessUrl()
 		{
 			WriteLog($"Код OTP успешно подтвержден");
 
@@ -507,7 +507,7 @@ namespace KeycloakAuth
 				RestResponse response = await _restClient.PostAsync(getAccessTokenRequest);
 
 				// Success is recognised by the body starting with the access_token key. Any other
-				// body is logged, and the dialog stays open.
+				// body is logged and shown, and the dialog stays open.
 				if (response.Content.StartsWith("{\"access_token\":"))
 				{
 					try
@@ -535,6 +535,7 @@ namespace KeycloakAuth
 			catch (Exception ex)
 			{
 				WriteLog($"Получение AccessToken: {ex.GetAllErrorMessages()}");
+				MessageBoxWarning(ex.GetAllErrorMessages());
 			}
 		}
 
@@ -664,9 +665,8 @@ namespace KeycloakAuth
 
 				if (_updatePasswordResponse.ResponseUri.AbsoluteUri.Contains(_keycloakSettings.SuccessPageUrl))
 				{
-					// ProcessSuccessUrl is not awaited, so true is returned once the token request
-					// has started, before its result is known.
-					ProcessSuccessUrl();
+					// True is returned once the token request has been answered.
+					await ProcessSuccessUrl();
 					return true;
 				}
 				else if (_updatePasswordResponse.Content.Contains("Invalid password: must not be equal to any of last"))
@@ -777,9 +777,10 @@ namespace KeycloakAuth
 		{
 			if (e.KeyCode == Keys.Return)
 			{
-				// Enter in the code box confirms directly, without going through
-				// LoginButton_Click.
-				ConfirmOTPCode();
+				// Enter in the code box confirms as the login button does, and not while a code
+				// is being checked.
+				if (LoginButton.Enabled)
+					LoginButton_Click(null, null);
 			}
 		}
 
