@@ -131,6 +131,10 @@ namespace SmartCardLib
                 throw ex;
             }
             writeLog("Ключи успешно сгенерированы.");
+            // The key pair stays in its container; the handles made for it are released.
+            NativeMethods.CryptDestroyKey(sourceKeyHandle);
+            NativeMethods.CryptReleaseContext(CSPSmartCardProviderHandle, 0);
+            CSPSmartCardProviderHandle = IntPtr.Zero;
 
             // Provider type 1 is PROV_RSA_FULL, the same type used to create the container.
             // UseExistingKey makes the constructor open the key pair just generated instead of
@@ -254,7 +258,9 @@ namespace SmartCardLib
                         foreach (var storeCert in store.Certificates)
                         {
                             // ..публичный ключ сертификата прочитанного с вкарты
-                            string cripXML = storeCert.PublicKey.Key.ToXmlString(false);
+                            // (only an RSA key, OID 1.2.840.113549.1.1.1, can match; reading
+                            // another kind of key throws)
+                            string cripXML = storeCert.PublicKey.Oid.Value == "1.2.840.113549.1.1.1" ? storeCert.PublicKey.Key.ToXmlString(false) : null;
 
                             // публичный ключ сертификата прочитанного с смарт-карты
                             if (cripXML == rsaPublicKeyXml && storeCert.HasPrivateKey)
@@ -416,6 +422,8 @@ namespace SmartCardLib
                     var containerName = sbContainerName.ToString();
                     containerNames.Add(containerName);
                     flags = NativeMethods.ContextFlags.CRYPT_NEXT;
+                    // Each call shrinks the length to the name it wrote; the next name may be longer.
+                    dataLen = (uint)sbContainerName.Capacity;
                 }
                 int dwError = Marshal.GetLastWin32Error();
                 if (dwError != NativeMethods.ERROR_NO_MORE_ITEMS)
@@ -574,13 +582,14 @@ namespace SmartCardLib
             if (string.IsNullOrEmpty(cardReader)) return null;
 
             // The Feitian library is tried first. Any null or blank result falls through to the
-            // Longmai library, and the manufacturer is then set to Longmai even if that lookup
-            // also returns null. Undefined is left only when cardReader is null or empty.
+            // Longmai library, and the manufacturer is set to Longmai only if that lookup gives a
+            // serial number; otherwise it stays Undefined.
             string serialNumber = GetCardSerialNumberFeitian(cardReader);
             if (string.IsNullOrWhiteSpace(serialNumber))
             {
                 serialNumber = GetCardSerialNumberMToken(cardReader);
-                tokenManufacturer = TokenManufacturers.Longmai;
+                if (!string.IsNullOrWhiteSpace(serialNumber))
+                    tokenManufacturer = TokenManufacturers.Longmai;
             }
             else
             {
@@ -911,7 +920,8 @@ namespace SmartCardLib
                             // The order matters. The session logs in as SO, changes the SO PIN
                             // from the old value to the new one, and then uses InitPin, which
                             // needs an SO login, to set a fresh user PIN.
-                            session.Logout();
+                            if (session.GetSessionInfo().State != Net.Pkcs11Interop.Common.CKS.CKS_RW_PUBLIC_SESSION)
+                                session.Logout();
                             session.Login(Net.Pkcs11Interop.Common.CKU.CKU_SO, oldSoPIN);
 
                             // Set PIN in open session

@@ -130,6 +130,11 @@ namespace CryptoAPILib
                 throw ex;
             }
 
+            // The key pair stays in its container; the handles made for it are released.
+            NativeMethods.CryptDestroyKey(hKey);
+            NativeMethods.CryptReleaseContext(hProv, 0);
+            hProv = IntPtr.Zero;
+
             // UseExistingKey opens the key pair just generated in that container, so no new key is
             // created; the private key stays on the card.
             var cspParams = new CspParameters((int)NativeMethods.ProviderType.PROV_RSA_FULL,
@@ -261,7 +266,9 @@ namespace CryptoAPILib
                         // store must already hold the certificates for the card's keys.
                         foreach (X509Certificate2 item in myX509Store.Certificates)
                         {    
-                            if (item.PublicKey.Key.ToXmlString(false) == publicKeyXml)
+                            // Only an RSA key (OID 1.2.840.113549.1.1.1) can match; reading
+                            // another kind of key throws.
+                            if (item.PublicKey.Oid.Value == "1.2.840.113549.1.1.1" && item.PublicKey.Key.ToXmlString(false) == publicKeyXml)
                             {                                    
                                 if (item.HasPrivateKey)
                                 {                                
@@ -396,6 +403,8 @@ namespace CryptoAPILib
                 {
                     var container = szNameContainer.ToString();
                     containers.Add(container);
+                    // Each call shrinks the length to the name it wrote; the next name may be longer.
+                    pdwDataLen = (uint)szNameContainer.Capacity;
                     continue;
                 }
 
@@ -548,9 +557,8 @@ namespace CryptoAPILib
         public static string GetCardSerialNumber(string cardReader, out TokenManufacturers tokenManufacturer)
         {
             // The manufacturer is found by which PKCS#11 library recognizes the reader: the
-            // Feitian library is tried first, then Longmai. If the Feitian library gives no serial
-            // number, the manufacturer is set to Longmai even when the Longmai library returns
-            // null too.
+            // Feitian library is tried first, then Longmai. If neither gives a serial number, the
+            // manufacturer stays Undefined.
             tokenManufacturer = TokenManufacturers.Undefined;
 
             if (String.IsNullOrEmpty(cardReader))
@@ -563,7 +571,8 @@ namespace CryptoAPILib
             if (String.IsNullOrWhiteSpace(serialNumer))
             {
                 serialNumer = GetCardSerialNumberMToken(cardReader);
-                tokenManufacturer = TokenManufacturers.Longmai;
+                if (!String.IsNullOrWhiteSpace(serialNumer))
+                    tokenManufacturer = TokenManufacturers.Longmai;
             }
             else
             {
@@ -888,9 +897,10 @@ namespace CryptoAPILib
                         {
                             try
                             {
-                                // Logout is called first so that the SO login starts with no
-                                // session logged in.
-                                session.Logout();
+                                // A session already logged in is logged out first, so that the
+                                // SO login starts with none.
+                                if (session.GetSessionInfo().State != CKS.CKS_RW_PUBLIC_SESSION)
+                                    session.Logout();
 
                                 // The SO PIN is changed first, and then, while still logged in as
                                 // SO, the user PIN is set to newUserPIN.

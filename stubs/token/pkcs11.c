@@ -2,9 +2,10 @@
  * Stand-in for the token vendor's PKCS#11 library (eps2003csp11.dll): SoftHSM2 with the two
  * behaviours of the vendor's token that the program relies on. Setting CKA_LABEL on a data object
  * of the application "TokenApplication" renames the token (the name is kept in $TOKEN_DIR and
- * reported by C_GetTokenInfo until C_InitToken empties the token), such a data object is public
- * unless said otherwise (SoftHSM makes objects private by default), and C_Logout without a login
- * succeeds. Everything else is SoftHSM's.
+ * reported by C_GetTokenInfo until C_InitToken empties the token), and such a data object is public
+ * unless said otherwise (SoftHSM makes objects private by default). C_Logout without a login
+ * answers CKR_USER_NOT_LOGGED_IN, as PKCS#11 has it (SoftHSM answers CKR_OK). Everything else is
+ * SoftHSM's.
  */
 #include <dlfcn.h>
 #include <stdio.h>
@@ -73,8 +74,11 @@ static CK_RV InitToken(CK_SLOT_ID slot, unsigned char *pin, CK_ULONG pinLength, 
 
 static CK_RV Logout(CK_SESSION_HANDLE session)
 {
-    CK_RV rv = real->f[F_Logout](session);
-    return rv == CKR_USER_NOT_LOGGED_IN ? 0 : rv;
+    CK_SESSION_INFO info;
+    /* CKS_RO_PUBLIC_SESSION and CKS_RW_PUBLIC_SESSION: nobody is logged in */
+    if (real->f[F_GetSessionInfo](session, &info) == 0 && (info.state == 0 || info.state == 2))
+        return CKR_USER_NOT_LOGGED_IN;
+    return real->f[F_Logout](session);
 }
 
 static CK_RV CreateObject(CK_SESSION_HANDLE session, CK_ATTRIBUTE *templ, CK_ULONG count, CK_OBJECT_HANDLE *object)

@@ -242,6 +242,12 @@ static RSA *read_mono_key(const char *name)
     return rsa;
 }
 
+static int by_name(const void *a, const void *b)
+{
+    return strcmp(*(char *const *)a, *(char *const *)b);
+}
+
+/* a card lists its containers in an order of its own: here by name */
 static int load_containers(Provider *prov)
 {
     DIR *dir = opendir(token_dir());
@@ -263,6 +269,7 @@ static int load_containers(Provider *prov)
         prov->names[prov->count++] = strdup(name);
     }
     closedir(dir);
+    qsort(prov->names, prov->count, sizeof(char *), by_name);
     return prov->count;
 }
 

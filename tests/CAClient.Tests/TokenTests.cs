@@ -14,6 +14,7 @@ using Org.BouncyCastle.X509;
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Xunit;
@@ -145,6 +146,38 @@ namespace CAClient.Tests
                 rsa.ImportParameters(new System.Security.Cryptography.RSAParameters { Modulus = key.Modulus.ToByteArrayUnsigned(), Exponent = key.Exponent.ToByteArrayUnsigned() });
                 Assert.Null(SmartCardLib.CryptoAPI.FindContainerByPublicKey(reader, rsa.ToXmlString(false)));
             });
+        }
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
+        private static extern bool CryptAcquireContext(ref IntPtr hProv, string container, string provider, uint provType, uint flags);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        private static extern bool CryptGenKey(IntPtr hProv, uint algId, uint flags, ref IntPtr hKey);
+
+        [Fact]
+        public void KeyFoundInContainerListedAfterShorterName()
+        {
+            string reader = Reader;
+            const uint CRYPT_NEWKEYSET = 0x8, CRYPT_DELETEKEYSET = 0x10, AT_SIGNATURE = 2;
+            IntPtr hProv = IntPtr.Zero, hKey = IntPtr.Zero;
+            // A card lists "Key" before "Key of another program"; only the second holds a key.
+            Assert.True(CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, 1, CRYPT_NEWKEYSET));
+            Assert.True(CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, 1, CRYPT_NEWKEYSET));
+            Assert.True(CryptGenKey(hProv, AT_SIGNATURE, 2048u << 16, ref hKey));
+            try
+            {
+                string publicKeyXml;
+                using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(new System.Security.Cryptography.CspParameters(1, null, "Key of another program")
+                    { Flags = System.Security.Cryptography.CspProviderFlags.UseExistingKey }))
+                    publicKeyXml = rsa.ToXmlString(false);
+                Assert.Equal("Key of another program", SmartCardLib.CryptoAPI.FindContainerByPublicKey(reader, publicKeyXml));
+                Assert.Equal("Key of another program", CryptoAPILib.CryptoAPI.FindContainerByPublicKey(reader, publicKeyXml));
+            }
+            finally
+            {
+                CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, 1, CRYPT_DELETEKEYSET);
+                CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, 1, CRYPT_DELETEKEYSET);
+            }
         }
 
         [Fact]
