@@ -19,9 +19,7 @@ using System.Drawing;
 using CommonLib.Enums;
 using RestSharp;
 using SmartCardLib;
-using ImageConstants = iText.IO.Image.ImageConstants;
 using WinFormsApp = System.Windows.Forms.Application;
-using XblogicSignatures = iText.Signatures;
 
 namespace CAClient
 {

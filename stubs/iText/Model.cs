@@ -76,8 +76,6 @@ namespace iText.IO.Image
     {
         public static ImageData Create(byte[] bytes) => new ImageData(bytes);
     }
-
-    public static class ImageConstants { }
 }
 
 namespace iText.Layout.Properties
