@@ -45,7 +45,7 @@ namespace CAClient
                 // enables it in the reason change handler.
                 PausedDaysTextEdit.Enabled = false;
                 
-                FillRecocationCausesComboBoxEdit();
+                FillRevocationCausesComboBoxEdit();
             }
             catch (Exception ex)
             {
@@ -54,7 +54,7 @@ namespace CAClient
             }
         }
 
-        private void FillRecocationCausesComboBoxEdit()
+        private void FillRevocationCausesComboBoxEdit()
         {
             List<LookupComboBoxItem> itemSource = new List<LookupComboBoxItem>();
 

@@ -49,8 +49,8 @@ namespace CAClient
             WinFormsApp.SetCompatibleTextRenderingDefault(false);
 
             Assembly mainAsm = Assembly.GetEntryAssembly();
-            var mainTypes = mainAsm.GetModules().First();
-            var signingCert = mainTypes.GetSignerCertificate();
+            var mainModule = mainAsm.GetModules().First();
+            var signingCert = mainModule.GetSignerCertificate();
             // If the entry assembly carries no Authenticode signature, this stays null and the
             // load handler skips every check.
             _mainAssemblySignerPublicKey = signingCert?.GetPublicKeyString();

@@ -26,7 +26,7 @@ namespace SmartCardLib
         /// </summary>
         private const string PROVIDER_NAME = "Microsoft Base Smart Card Crypto Provider";
         private const string FEITIAN_LIBRARY_PATH = "eps2003csp11.dll";
-        private const string LONGMAY_LIBRARY_PATH = "cryptoide_pkcs11.dll";
+        private const string LONGMAI_LIBRARY_PATH = "cryptoide_pkcs11.dll";
         public const string DEFAULT_SOPIN = "entersafe";
 
         /// <summary>
@@ -260,10 +260,10 @@ namespace SmartCardLib
                             // ..публичный ключ сертификата прочитанного с вкарты
                             // (only an RSA key, OID 1.2.840.113549.1.1.1, can match; reading
                             // another kind of key throws)
-                            string cripXML = storeCert.PublicKey.Oid.Value == "1.2.840.113549.1.1.1" ? storeCert.PublicKey.Key.ToXmlString(false) : null;
+                            string storeCertPublicKeyXml = storeCert.PublicKey.Oid.Value == "1.2.840.113549.1.1.1" ? storeCert.PublicKey.Key.ToXmlString(false) : null;
 
                             // публичный ключ сертификата прочитанного с смарт-карты
-                            if (cripXML == rsaPublicKeyXml && storeCert.HasPrivateKey)
+                            if (storeCertPublicKeyXml == rsaPublicKeyXml && storeCert.HasPrivateKey)
                             {
                                 // Добавляем валидный сертификат
                                 result.Add(storeCert);
@@ -603,7 +603,6 @@ namespace SmartCardLib
         {
             try
             {
-                string label;
                 string pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                 var factories = new Pkcs11InteropFactories();
 
@@ -627,9 +626,7 @@ namespace SmartCardLib
                             // variant with if it is difficult to identify the device
                             if (!cardReader.Equals(slotInfo.SlotDescription)) continue;
 
-                            label = tokenInfo.SerialNumber;
-
-                            return label;
+                            return tokenInfo.SerialNumber;
                         }
                     }
                 }
@@ -646,7 +643,7 @@ namespace SmartCardLib
         {
             try
             {
-                string pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                string pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                 var factories = new Pkcs11InteropFactories();
 
                 using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, pkcs11LibraryPath, Net.Pkcs11Interop.Common.AppType.SingleThreaded))
@@ -667,9 +664,9 @@ namespace SmartCardLib
                         // the slot with SlotId 1.
                         var description = $"{tokenInfo.ManufacturerId} mToken CryptoIDE {tokenInfo.SlotId}".Replace("\0", "");
                         var regex = @"\ALongmai\s.*CryptoID.*\s(\d+)\Z";
-                        var cardReaderName = Regex.Match(cardReader, regex);
-                        var descr = Regex.Match(description, regex);
-                        if (cardReaderName.Success && descr.Success && cardReaderName.Groups[1].Value == descr.Groups[1].Value)
+                        var readerMatch = Regex.Match(cardReader, regex);
+                        var descriptionMatch = Regex.Match(description, regex);
+                        if (readerMatch.Success && descriptionMatch.Success && readerMatch.Groups[1].Value == descriptionMatch.Groups[1].Value)
                             return tokenInfo.SerialNumber;
                     }
                 }
@@ -725,7 +722,7 @@ namespace SmartCardLib
                     pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                    pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     // The library is chosen by the manufacturer found from the serial lookup. An
@@ -771,7 +768,7 @@ namespace SmartCardLib
                     pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                    pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception($"Не удалось определить производителя токена. Операция смены PIN-кода не поддерживается.");
@@ -810,7 +807,7 @@ namespace SmartCardLib
                     pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                    pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception($"Не удалось определить производителя токена. Операция смены названия токена не поддерживается.");
@@ -845,7 +842,7 @@ namespace SmartCardLib
                         dataSearchAttributes.Add(session.Factories.ObjectAttributeFactory.Create(Net.Pkcs11Interop.Common.CKA.CKA_VALUE, "Data object content"));
 
                         // Create data
-                        IObjectHandle createOut = session.CreateObject(dataSearchAttributes);
+                        IObjectHandle newObject = session.CreateObject(dataSearchAttributes);
 
                         List<IObjectHandle> foundObjects = session.FindAllObjects(dataSearchAttributes);
 
@@ -868,7 +865,7 @@ namespace SmartCardLib
                         }
 
                         // Destroy data object
-                        session.DestroyObject(createOut);
+                        session.DestroyObject(newObject);
                     }
                     finally
                     {
@@ -889,7 +886,7 @@ namespace SmartCardLib
                     pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                    pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception($"Не удалось определить производителя токена. Операция не поддерживается.");
@@ -991,7 +988,7 @@ namespace SmartCardLib
                     pkcs11LibraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    pkcs11LibraryPath = LONGMAY_LIBRARY_PATH;
+                    pkcs11LibraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception($"Не удалось определить производителя токена. Операция не поддерживается.");

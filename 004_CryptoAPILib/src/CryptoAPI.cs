@@ -26,7 +26,7 @@ namespace CryptoAPILib
     {
         private const string PROVIDER_NAME = "Microsoft Base Smart Card Crypto Provider";
         private const string FEITIAN_LIBRARY_PATH = "eps2003csp11.dll";
-        private const string LONGMAY_LIBRARY_PATH = "cryptoide_pkcs11.dll";
+        private const string LONGMAI_LIBRARY_PATH = "cryptoide_pkcs11.dll";
 
         /// <summary>
         /// Длина ключа RSA 2048 бит (в старшем слове флагов CryptGenKey)
@@ -566,12 +566,12 @@ namespace CryptoAPILib
                 return null;
             }
 
-            var serialNumer = GetCardSerialNumberFeitian(cardReader);
+            var serialNumber = GetCardSerialNumberFeitian(cardReader);
 
-            if (String.IsNullOrWhiteSpace(serialNumer))
+            if (String.IsNullOrWhiteSpace(serialNumber))
             {
-                serialNumer = GetCardSerialNumberMToken(cardReader);
-                if (!String.IsNullOrWhiteSpace(serialNumer))
+                serialNumber = GetCardSerialNumberMToken(cardReader);
+                if (!String.IsNullOrWhiteSpace(serialNumber))
                     tokenManufacturer = TokenManufacturers.Longmai;
             }
             else
@@ -579,7 +579,7 @@ namespace CryptoAPILib
                 tokenManufacturer = TokenManufacturers.Feitian;
             }                
 
-            return serialNumer;
+            return serialNumber;
         }
 
         public static string GetCardSerialNumber(string cardReader)
@@ -627,7 +627,7 @@ namespace CryptoAPILib
         {
             try
             {
-                var path = LONGMAY_LIBRARY_PATH;
+                var path = LONGMAI_LIBRARY_PATH;
                 var factories = new Pkcs11InteropFactories();
                 using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, path, AppType.SingleThreaded))
                 {
@@ -643,12 +643,12 @@ namespace CryptoAPILib
                             // name. A name is built from the token info, with NUL characters
                             // removed, and both names must match the same pattern with the same
                             // final digits.
-                            string cardReaderNew = $"{tokenInfo.ManufacturerId} mToken CryptoIDE {tokenInfo.SlotId}".Replace("\0", "");
+                            string tokenReaderName = $"{tokenInfo.ManufacturerId} mToken CryptoIDE {tokenInfo.SlotId}".Replace("\0", "");
 
-                            var mr = Regex.Match(cardReader, @"\ALongmai\s.*CryptoID.*\s(\d+)\Z");
-                            var mr2 = Regex.Match(cardReaderNew, @"\ALongmai\s.*CryptoID.*\s(\d+)\Z");
+                            var readerMatch = Regex.Match(cardReader, @"\ALongmai\s.*CryptoID.*\s(\d+)\Z");
+                            var tokenMatch = Regex.Match(tokenReaderName, @"\ALongmai\s.*CryptoID.*\s(\d+)\Z");
 
-                            if (mr.Success && mr2.Success && mr.Groups[1].Value == mr2.Groups[1].Value)
+                            if (readerMatch.Success && tokenMatch.Success && readerMatch.Groups[1].Value == tokenMatch.Groups[1].Value)
                             {
                                 return tokenInfo.SerialNumber;
                             }
@@ -684,9 +684,9 @@ namespace CryptoAPILib
 
                 foreach (var cardReader in cardReaders)
                 {
-                    var certDB = GetCertificates(cardReader, writeLog).FirstOrDefault(x => x.SerialNumber == cert.SerialNumber);
+                    var cardCertificate = GetCertificates(cardReader, writeLog).FirstOrDefault(x => x.SerialNumber == cert.SerialNumber);
 
-                    if (certDB != null)
+                    if (cardCertificate != null)
                         return cardReader;
                 }
 
@@ -714,7 +714,7 @@ namespace CryptoAPILib
                     libraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    libraryPath = LONGMAY_LIBRARY_PATH;
+                    libraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception("Не удалось определить производителя токена. Операция смены PIN-кода не поддерживается.");
@@ -759,7 +759,7 @@ namespace CryptoAPILib
                     libraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    libraryPath = LONGMAY_LIBRARY_PATH;
+                    libraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception("Не удалось определить производителя токена. Операция смены PIN-кода не поддерживается.");
@@ -798,7 +798,7 @@ namespace CryptoAPILib
                     libraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    libraryPath = LONGMAY_LIBRARY_PATH;
+                    libraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception("Не удалось определить производителя токена. Операция смены названия токена не поддерживается.");
@@ -872,7 +872,7 @@ namespace CryptoAPILib
                     libraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    libraryPath = LONGMAY_LIBRARY_PATH;
+                    libraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception("Не удалось определить производителя токена. Операция не поддерживается.");
@@ -971,7 +971,7 @@ namespace CryptoAPILib
                     libraryPath = FEITIAN_LIBRARY_PATH;
                     break;
                 case TokenManufacturers.Longmai:
-                    libraryPath = LONGMAY_LIBRARY_PATH;
+                    libraryPath = LONGMAI_LIBRARY_PATH;
                     break;
                 default:
                     throw new Exception("Не удалось определить производителя токена. Операция не поддерживается.");

@@ -73,13 +73,13 @@ namespace CAClient.Helpers
 
                 // Append mode writes the signature as a new revision, so earlier signatures in the
                 // file stay intact.
-                PdfSigner pdfSignatureAppearance = new PdfSigner(updatedReader, signedStream, new StampingProperties().PreserveEncryption().UseAppendMode());
+                PdfSigner pdfSigner = new PdfSigner(updatedReader, signedStream, new StampingProperties().PreserveEncryption().UseAppendMode());
 
                 //Set the appearance of the signature on the last page.
                 Rectangle rectangle = new Rectangle(57f, 65f, 178f, 87f);
-                PdfSignatureAppearance appearance = pdfSignatureAppearance.GetSignatureAppearance();
-                appearance.SetPageRect(rectangle).SetPageNumber(pdfSignatureAppearance.GetDocument().GetNumberOfPages());
-                pdfSignatureAppearance.SetFieldName(null);
+                PdfSignatureAppearance appearance = pdfSigner.GetSignatureAppearance();
+                appearance.SetPageRect(rectangle).SetPageNumber(pdfSigner.GetDocument().GetNumberOfPages());
+                pdfSigner.SetFieldName(null);
 
                 PdfFormXObject layer2 = appearance.GetLayer2();
 
@@ -115,11 +115,11 @@ namespace CAClient.Helpers
                 paragraph.Add(text);
                 // The stamp is drawn onto layer 2 before SignDetached, because the appearance is
                 // fixed when the signature is written.
-                new Canvas(layer2, pdfSignatureAppearance.GetDocument()).Add(paragraph);
+                new Canvas(layer2, pdfSigner.GetDocument()).Add(paragraph);
 
                 // An estimated size of 0 lets iText compute the reserved signature space from the
                 // chain, revocation data and timestamp.
-                pdfSignatureAppearance.SignDetached(externalSignature, chainBC, crlList, ocspClient, tsaClient, 0, PdfSigner.CryptoStandard.CMS);
+                pdfSigner.SignDetached(externalSignature, chainBC, crlList, ocspClient, tsaClient, 0, PdfSigner.CryptoStandard.CMS);
 
                 return signedStream.ToArray();
             }

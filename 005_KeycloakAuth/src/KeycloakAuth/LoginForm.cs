@@ -188,7 +188,7 @@ namespace KeycloakAuth
 				{
 					// The action depends on which panel is visible: login and password first, then
 					// the OTP code.
-					await VerifyUsernameAndPasssword();
+					await VerifyUsernameAndPassword();
 				}
 				else if (ConfirmOTPCodePanel.Visible)
 				{
@@ -210,7 +210,7 @@ namespace KeycloakAuth
 		/// <summary>
 		/// Проверка логина/пароля и запрос кода OTP
 		/// </summary>
-		private async Task VerifyUsernameAndPasssword()
+		private async Task VerifyUsernameAndPassword()
 		{
 			if (string.IsNullOrWhiteSpace(UsernameTextBox.Text))
 			{
@@ -327,7 +327,7 @@ namespace KeycloakAuth
 						// the login and password still in the text boxes are posted again, and the
 						// server sends a new code.
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 					}
 					else if (loginContent.Contains("Page has expired"))
 					{
@@ -335,7 +335,7 @@ namespace KeycloakAuth
 						WriteLog($"Content = {loginContent}");
 
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 					}
 					else
 					{
@@ -417,7 +417,7 @@ namespace KeycloakAuth
 						MessageBoxWarning("Сессия устарела. Будет произведена повторная аутентификация по логину и паролю. Вам будет выслан новый код OTP.");
 						
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 						return;
 					}
 
@@ -441,7 +441,7 @@ namespace KeycloakAuth
 						MessageBoxWarning("Сессия устарела. Будет произведена повторная аутентификация по логину и паролю. Вам будет выслан новый код OTP.");
 
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 						return;
 					}
 				}
@@ -588,7 +588,7 @@ namespace KeycloakAuth
 						MessageBoxWarning("Сессия устарела. Будет произведена повторная аутентификация по логину и паролю. Вам будет выслан новый код OTP.");
 
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 						return;
 					}
 
@@ -606,7 +606,7 @@ namespace KeycloakAuth
 						MessageBoxWarning("Сессия устарела. Будет произведена повторная аутентификация по логину и паролю. Вам будет выслан новый код OTP.");
 
 						await LoadPage();
-						await VerifyUsernameAndPasssword();
+						await VerifyUsernameAndPassword();
 					}
 
 					if (_lastResponse.Content.ToLower().Contains("Enter access code(SMS)".ToLower()))
@@ -642,10 +642,10 @@ namespace KeycloakAuth
 			doc.LoadHtml(_lastResponse.Content);
 			// The update form is looked up by id kc-passwd-update-form on the page returned after
 			// the code was confirmed.
-			string confirmOTPCodeUrl = doc.DocumentNode.Descendants("form").Where(x => x.Attributes["id"].Value == "kc-passwd-update-form").Select(x => x.Attributes["action"]).FirstOrDefault()?.Value.Replace("&amp;", "&");
+			string updatePasswordUrl = doc.DocumentNode.Descendants("form").Where(x => x.Attributes["id"].Value == "kc-passwd-update-form").Select(x => x.Attributes["action"]).FirstOrDefault()?.Value.Replace("&amp;", "&");
 
 			// Формируем запрос на изменение пароля
-			var updatePasswordRequest = new RestRequest(confirmOTPCodeUrl);
+			var updatePasswordRequest = new RestRequest(updatePasswordUrl);
 
 			// Параметры формы
 			updatePasswordRequest.AddParameter("username", UsernameTextBox.Text);
@@ -792,7 +792,7 @@ namespace KeycloakAuth
 				// it moves focus to the password box.
 				if(!string.IsNullOrEmpty(PasswordTextBox.Text))
 				{
-					await VerifyUsernameAndPasssword();
+					await VerifyUsernameAndPassword();
 				}
 				else
 				{
