@@ -136,10 +136,9 @@ namespace SmartCardLib
             NativeMethods.CryptReleaseContext(CSPSmartCardProviderHandle, 0);
             CSPSmartCardProviderHandle = IntPtr.Zero;
 
-            // Provider type 1 is PROV_RSA_FULL, the same type used to create the container.
-            // UseExistingKey makes the constructor open the key pair just generated instead of
-            // creating a new one in that container.
-            CspParameters rsaCspParam = new CspParameters(1, PROVIDER_NAME, strKeyContainerName);
+            // The provider type is the one used to create the container. UseExistingKey makes the
+            // constructor open the key pair just generated instead of creating a new one in that container.
+            CspParameters rsaCspParam = new CspParameters((int)NativeMethods.ProviderType.PROV_RSA_FULL, PROVIDER_NAME, strKeyContainerName);
             rsaCspParam.Flags = CspProviderFlags.UseExistingKey;
             using (RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(rsaCspParam))
             {
@@ -240,7 +239,7 @@ namespace SmartCardLib
 
                 foreach (var container in GetKeyContainers(cardReader))
                 {
-                    var rsaCspParam = new CspParameters(1, PROVIDER_NAME, container);
+                    var rsaCspParam = new CspParameters((int)NativeMethods.ProviderType.PROV_RSA_FULL, PROVIDER_NAME, container);
                     rsaCspParam.Flags = CspProviderFlags.UseExistingKey;
                     string rsaPublicKeyXml = null;
 
@@ -324,7 +323,7 @@ namespace SmartCardLib
 
                 foreach (string container in GetKeyContainers(cardReader))
                 {
-                    var rsaCspParam = new CspParameters(1, PROVIDER_NAME, container);
+                    var rsaCspParam = new CspParameters((int)NativeMethods.ProviderType.PROV_RSA_FULL, PROVIDER_NAME, container);
                     rsaCspParam.Flags = CspProviderFlags.UseExistingKey;
 
                     try
@@ -693,11 +692,10 @@ namespace SmartCardLib
 
                 foreach (var reader in readers)
                 {
-                    var cert1 = cert;
                     // Certificates are matched by serial number only, and the first reader that
                     // holds one is returned. Because writeLog is passed on, read errors for a
                     // reader are logged and that reader is skipped.
-                    if (GetCertificates(reader, writeLog).FirstOrDefault(x => x.SerialNumber == cert1.SerialNumber) != null)
+                    if (GetCertificates(reader, writeLog).FirstOrDefault(x => x.SerialNumber == cert.SerialNumber) != null)
                         return reader;
                 }
                 return null;

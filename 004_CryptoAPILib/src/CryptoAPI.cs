@@ -289,7 +289,7 @@ namespace CryptoAPILib
                         // next container.
                         if (err != "Ключ не существует." && err != "Запрашиваемый контейнер ключа не существует на этой смарт-карте.")
                         {
-                            CommonLib.CommonObject.WriteLog(err);
+                            CommonObject.WriteLog(err);
                         }
                     }
                 }
@@ -356,7 +356,7 @@ namespace CryptoAPILib
 
                         if (err != "Ключ не существует." && err != "Запрашиваемый контейнер ключа не существует на этой смарт-карте.")
                         {
-                            CommonLib.CommonObject.WriteLog(err);
+                            CommonObject.WriteLog(err);
                         }
                     }
                 }
@@ -405,7 +405,6 @@ namespace CryptoAPILib
                     containers.Add(container);
                     // Each call shrinks the length to the name it wrote; the next name may be longer.
                     pdwDataLen = (uint)szNameContainer.Capacity;
-                    continue;
                 }
 
                 // When the loop stops, only ERROR_NO_MORE_ITEMS means the enumeration ended
@@ -595,7 +594,7 @@ namespace CryptoAPILib
                 var factories = new Pkcs11InteropFactories();
                 using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, path, AppType.SingleThreaded))
                 {
-                    ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                    pkcs11Library.GetInfo();
                     List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                     foreach (ISlot slot in slots)
                     {
@@ -618,7 +617,7 @@ namespace CryptoAPILib
             }
             catch (Exception ex)
             {
-                CommonLib.CommonObject.WriteLog("GetCardSerialNumberFeitian: " + ex.GetAllErrorMessages());
+                CommonObject.WriteLog("GetCardSerialNumberFeitian: " + ex.GetAllErrorMessages());
                 return null;
             }
         }
@@ -631,7 +630,7 @@ namespace CryptoAPILib
                 var factories = new Pkcs11InteropFactories();
                 using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, path, AppType.SingleThreaded))
                 {
-                    ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                    pkcs11Library.GetInfo();
                     List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                     foreach (ISlot slot in slots)
                     {
@@ -660,7 +659,7 @@ namespace CryptoAPILib
             }
             catch (Exception ex)
             {
-                CommonLib.CommonObject.WriteLog("GetCardSerialNumberMToken: " + ex.GetAllErrorMessages());
+                CommonObject.WriteLog("GetCardSerialNumberMToken: " + ex.GetAllErrorMessages());
                 return null;
             }
         }        
@@ -723,7 +722,7 @@ namespace CryptoAPILib
             var factories = new Pkcs11InteropFactories();
             using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, libraryPath, AppType.SingleThreaded))
             {
-                ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                pkcs11Library.GetInfo();
                 List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                 // Tokens are matched by serial number, not by reader name, so the PIN is changed
                 // on every present token that has this serial number.
@@ -768,7 +767,7 @@ namespace CryptoAPILib
             var factories = new Pkcs11InteropFactories();
             using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, libraryPath, AppType.SingleThreaded))
             {
-                ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                pkcs11Library.GetInfo();
                 List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                 foreach (ISlot slot in slots)
                 {
@@ -807,7 +806,7 @@ namespace CryptoAPILib
             var factories = new Pkcs11InteropFactories();
             using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, libraryPath, AppType.SingleThreaded))
             {
-                ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                pkcs11Library.GetInfo();
                 List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                 foreach (ISlot slot in slots)
                 {
@@ -881,7 +880,7 @@ namespace CryptoAPILib
             var factories = new Pkcs11InteropFactories();
             using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, libraryPath, AppType.SingleThreaded))
             {
-                ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                pkcs11Library.GetInfo();
                 List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                 foreach (ISlot slot in slots)
                 {
@@ -980,7 +979,7 @@ namespace CryptoAPILib
             var factories = new Pkcs11InteropFactories();
             using (IPkcs11Library pkcs11Library = factories.Pkcs11LibraryFactory.LoadPkcs11Library(factories, libraryPath, AppType.SingleThreaded))
             {
-                ILibraryInfo libraryInfo = pkcs11Library.GetInfo();
+                pkcs11Library.GetInfo();
                 List<ISlot> slots = pkcs11Library.GetSlotList(SlotsType.WithTokenPresent);
                 foreach (ISlot slot in slots)
                 {

@@ -36,11 +36,11 @@ namespace CAClient.Helpers
 
             try
             {
-                var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
-                store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.OpenExistingOnly);
+                var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.OpenExistingOnly);
                 // validOnly true keeps only certificates whose chain validates. The issuer DN must
                 // equal the embedded CA's subject.
-                var certCollection = store.Certificates.Find(System.Security.Cryptography.X509Certificates.X509FindType.FindByIssuerDistinguishedName, issuerCryptoCert.Subject, true);
+                var certCollection = store.Certificates.Find(X509FindType.FindByIssuerDistinguishedName, issuerCryptoCert.Subject, true);
 
                 if (validSerialNumbers != null)
                 {
@@ -98,7 +98,7 @@ namespace CAClient.Helpers
                 }
                 else showCerts.AddRange(certs);
 
-                var selectedCert = X509Certificate2UI.SelectFromCollection(showCerts, @"RALMETEC: Управление ключами", @"Выберите сертификат", X509SelectionFlag.SingleSelection);
+                var selectedCert = X509Certificate2UI.SelectFromCollection(showCerts, Const.APP_CAPTION, @"Выберите сертификат", X509SelectionFlag.SingleSelection);
 
                 if (selectedCert != null && selectedCert.Count == 1)
                 {
@@ -313,7 +313,7 @@ namespace CAClient.Helpers
 
                     UpgradeParameters upgradeParameters = new UpgradeParameters();
                     upgradeParameters.DigestMethod = DigestMethod.SHA256;
-                    upgradeParameters.TimeStampClient = new TimeStampClient("http://keys.example/tsa?workerName=RALMETEC_TimeStampSigner");
+                    upgradeParameters.TimeStampClient = new TimeStampClient(PdfSignerHelper.TSA_URL);
                     XadesUpgraderService upgrader = new XadesUpgraderService();
                     try
                     {

@@ -32,7 +32,7 @@ namespace CommonLib.Common
         {
             try
             {
-                MailAddress mailAddress = new MailAddress(emailaddress);
+                new MailAddress(emailaddress);
                 return true;
 
             }
@@ -148,7 +148,7 @@ namespace CommonLib.Common
             IPHostEntry host = Dns.GetHostEntry(Dns.GetHostName());
             foreach (IPAddress ip in host.AddressList)
             {
-                if (ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {
                     return ip.ToString();
                 }
@@ -290,7 +290,7 @@ namespace CommonLib.Common
             // original lines. Content that is null throws here.
             string trimmedContent = restResponse.Content.Trim().Replace("\r\n", "");
 
-            if (Utils.IsHtml(restResponse.Content))
+            if (IsHtml(restResponse.Content))
             {
                 // Takes the first centred h1 as the header and the text of a later centred element
                 // as the detail.
@@ -332,7 +332,7 @@ namespace CommonLib.Common
                 // Applying the same key twice gives back the input. An empty key causes a
                 // divide-by-zero error. The resulting characters may be control characters or lone
                 // surrogates.
-                result.Append((char)((uint)input[c] ^ key[c % key.Length]));
+                result.Append((char)(input[c] ^ key[c % key.Length]));
             }
             return result.ToString();
         }
