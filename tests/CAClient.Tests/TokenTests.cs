@@ -14,10 +14,10 @@ using Org.BouncyCastle.X509;
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Xunit;
+using NativeMethods = SmartCardLib.NativeMethods;
 
 namespace CAClient.Tests
 {
@@ -148,22 +148,15 @@ namespace CAClient.Tests
             });
         }
 
-        [DllImport("advapi32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
-        private static extern bool CryptAcquireContext(ref IntPtr hProv, string container, string provider, uint provType, uint flags);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool CryptGenKey(IntPtr hProv, uint algId, uint flags, ref IntPtr hKey);
-
         [Fact]
         public void KeyFoundInContainerListedAfterShorterName()
         {
             string reader = Reader;
-            const uint CRYPT_NEWKEYSET = 0x8, CRYPT_DELETEKEYSET = 0x10, AT_SIGNATURE = 2;
             IntPtr hProv = IntPtr.Zero, hKey = IntPtr.Zero;
             // A card lists "Key" before "Key of another program"; only the second holds a key.
-            Assert.True(CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, 1, CRYPT_NEWKEYSET));
-            Assert.True(CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, 1, CRYPT_NEWKEYSET));
-            Assert.True(CryptGenKey(hProv, AT_SIGNATURE, 2048u << 16, ref hKey));
+            Assert.True(NativeMethods.CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, NativeMethods.ProviderType.PROV_RSA_FULL, NativeMethods.ContextFlags.CRYPT_NEWKEYSET));
+            Assert.True(NativeMethods.CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, NativeMethods.ProviderType.PROV_RSA_FULL, NativeMethods.ContextFlags.CRYPT_NEWKEYSET));
+            Assert.True(NativeMethods.CryptGenKey(hProv, NativeMethods.KeySpec.AT_SIGNATURE, 2048u << 16, ref hKey));
             try
             {
                 string publicKeyXml;
@@ -175,8 +168,8 @@ namespace CAClient.Tests
             }
             finally
             {
-                CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, 1, CRYPT_DELETEKEYSET);
-                CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, 1, CRYPT_DELETEKEYSET);
+                NativeMethods.CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key", null, NativeMethods.ProviderType.PROV_RSA_FULL, NativeMethods.ContextFlags.CRYPT_DELETEKEYSET);
+                NativeMethods.CryptAcquireContext(ref hProv, $@"\\.\{reader}\Key of another program", null, NativeMethods.ProviderType.PROV_RSA_FULL, NativeMethods.ContextFlags.CRYPT_DELETEKEYSET);
             }
         }
 
