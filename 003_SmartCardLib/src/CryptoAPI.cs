@@ -137,7 +137,8 @@ namespace SmartCardLib
             CSPSmartCardProviderHandle = IntPtr.Zero;
 
             // The provider type is the one used to create the container. UseExistingKey makes the
-            // constructor open the key pair just generated instead of creating a new one in that container.
+            // constructor open the key pair just generated instead of creating a new one in that
+            // container.
             CspParameters rsaCspParam = new CspParameters((int)NativeMethods.ProviderType.PROV_RSA_FULL, PROVIDER_NAME, strKeyContainerName);
             rsaCspParam.Flags = CspProviderFlags.UseExistingKey;
             using (RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(rsaCspParam))
